@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using MelsaTor;
+
+namespace PhysicsTestbed
+{
+	public class AddVisibilityPolygonTool : Tool
+	{
+		public Polygon currentPoly = null;
+		public Contour2 currentContour = null;
+		private AngleControl angleControl = null;
+
+		public override void Initialize()
+		{
+			angleControl = Program.window.angleControlPanel.angleControl;
+		}
+
+		/// <summary>
+		/// An unfinished polygon is taken back off the selected stroke so that no open contour
+		/// remains in its toggle list.
+		/// </summary>
+		public override void OnDisable()
+		{
+			if (currentPoly != null)
+			{
+				Program.window.SelectedStrokes[0].visibilityConstraint.togglePolygons.Remove(currentPoly);
+				currentPoly = null;
+				currentContour = null;
+			}
+		}
+
+		public override void LmbDown(InputHandler input)
+		{
+			if (!Enabled)
+				return;
+			Point2 index = angleControl.GetClosestIndexAtMousePos(input.MousePos);
+			if (currentPoly == null)
+			{
+				currentPoly = new Polygon();
+				currentContour = currentPoly.CreateContour();
+				currentContour.AddVertex(index.Vector2);
+				currentContour.Closed = false;
+				// The polygon joins the first selected stroke at once, while still open, so it is
+				// drawn as it is built.
+				Program.window.SelectedStrokes[0].visibilityConstraint.togglePolygons.Add(currentPoly);
+			}
+			else
+			{
+				Vertex2 firstVertex = currentContour.vertices[0];
+				Vertex2 lastVertex = currentContour.LastVertex;
+				// A click on the last vertex again is ignored, so a vertex is never added twice in
+				// a row.
+				if (lastVertex.pos.Point2 != index)
+				{
+					// A click back on the first vertex closes the contour and completes the
+					// polygon.
+					if (firstVertex.pos.Point2 == index)
+					{
+						currentContour.Closed = true;
+						currentPoly.GenerateEdges();
+						currentPoly.Tesselate();
+						currentPoly = null;
+						currentContour = null;
+						Program.window.angleControlPanel.addVisibilityPolygonCheckBox.Checked = false;
+					}
+					else
+					{
+						currentContour.AddVertex(index.Vector2);
+						currentPoly.GenerateEdges();
+						currentPoly.Tesselate();
+					}
+				}
+			}
+			Program.window.InvalidateAngleControl();
+			Program.window.InvalidateView();
+		}
+	}
+}
