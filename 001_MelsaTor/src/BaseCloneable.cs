@@ -39,6 +39,7 @@ namespace MelsaTor {
           int j = 0;
           if(islist != null) {
             IList ls = (IList)mFields[i].GetValue(o);
+            if(ls == cust) { ls = (IList)Activator.CreateInstance(ls.GetType(), cust); mFields[i].SetValue(o, ls); }
             foreach(object obj in cust) {
               interfaze = obj.GetType().GetInterface("ICloneable", true);
               if(interfaze != null) {
@@ -51,6 +52,7 @@ namespace MelsaTor {
             }
           } else if(isdict != null) {
             IDictionary dict = (IDictionary)mFields[i].GetValue(o);
+            if(dict == cust) { dict = (IDictionary)Activator.CreateInstance(dict.GetType(), cust); mFields[i].SetValue(o, dict); }
             j = 0;
             foreach(DictionaryEntry entry in cust) {
               interfaze = entry.Value.GetType().GetInterface("ICloneable", true);

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.ComponentModel.Design;
 using System.Windows;
-using System.Windows.Media.Media3D;
 
 namespace MelsaTor {
   public static class ExtensionMethods {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Tao.OpenGl;
 namespace MelsaTor
 {
     public class TriMesh

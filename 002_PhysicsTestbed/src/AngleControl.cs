@@ -5,11 +5,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using MelsaTor;
+using Orientation = MelsaTor.Orientation;
 using System.Linq;
 
 namespace PhysicsTestbed
 {
-	public class AngleControl : UserControl
+	public partial class AngleControl : UserControl
 	{
 		public InterpolationGrid grid = new InterpolationGrid(40, 10);
 		public Orientation currentOrientation = Orientation.IDENTITY;
@@ -432,7 +433,7 @@ namespace PhysicsTestbed
 						
 						Pen cpPen;
 						Brush cpBrush;
-						if(vc.defaultType == VisibilityConstraint.Type.GreenToRed)
+						if(vc.defaultType == VisibilityConstraint.DefaultVisibility.Visible)
 						{
 							cpPen = Pens.Red;
 							cpBrush = Brushes.Salmon;

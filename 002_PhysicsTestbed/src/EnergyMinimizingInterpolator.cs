@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelsaTor;
+using Orientation = MelsaTor.Orientation;
 using System.Windows.Forms;
-using Tao.OpenGl;
 using Utils;
 using System.Runtime.InteropServices;
 
@@ -127,9 +127,9 @@ namespace PhysicsTestbed
 
                 // First, shift the ends of a to respect the angle of b. Perturb more if it's actually farther off.
                 Vector2 v0A = (a[ind0A].pos - a[i2].pos);
-                Vector2 v2A = (a[ind2A].pos - a[i2].pos);
+                Vector2 v2Ai = (a[ind2A].pos - a[i2].pos);
 
-                Vector2 delta = v2A.NormalizedCopy() - v0A.NormalizedCopy();
+                Vector2 delta = v2Ai.NormalizedCopy() - v0A.NormalizedCopy();
 
                 // The two unit directions nearly cancel, so the neighbours run almost the same way
                 // from the middle vertex. Normalizing such a tiny vector would be unstable, so a
@@ -197,9 +197,9 @@ namespace PhysicsTestbed
 
                 // Shift the ends of b. Perturb more if it's actually farther off.
                 Vector2 v0B = (b[ind0B].pos - b[j2].pos);
-                Vector2 v2B = (b[ind2B].pos - b[j2].pos);
+                Vector2 v2Bi = (b[ind2B].pos - b[j2].pos);
 
-                Vector2 delta = v2B.NormalizedCopy() - v0B.NormalizedCopy();
+                Vector2 delta = v2Bi.NormalizedCopy() - v0B.NormalizedCopy();
 
                 if (delta.LengthSq() < 1e-3) //make numerical instability issues into heavy penalty
                 {

@@ -540,7 +540,7 @@ namespace PhysicsTestbed
                     {
                         LineSegment2 s = new LineSegment2(c.vertices[j].pos, c.vertices[(j + 1) % c.vertices.Count].pos);
                         Vector2 res = Vector2.ZERO;
-                        if (s.Intersects(line, ref res) && res.Y > highest)
+                        if (s.Intersects(line, out res) && res.Y > highest)
                         {
                             highest = res.Y;
                             topIndex = j;

@@ -79,7 +79,7 @@ namespace PhysicsTestbed
                     // context current, so it cannot race a frame being drawn on another thread.
                     Program.window.renderingMutex.WaitOne();
                     Program.window.viewPanel.renderBox.MakeCurrent();
-                    Program.window.guideMesh = Mesh.LoadObj(Program.window.guide3DModelFilename, new Vector3(100, 100, 100));
+                    Program.window.guideMesh = TriMesh.LoadObj(Program.window.guide3DModelFilename, new Vector3f(100, 100, 100));
                     // The label changes only if the load produced a mesh; on a failed load the
                     // button keeps offering to load.
                     if (Program.window.guideMesh != null)

@@ -1,8 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using MelsaTor;
-using SELRANEX.SpacetimeAffinity;
-using _3DTools;
 
 namespace PhysicsTestbed
 {

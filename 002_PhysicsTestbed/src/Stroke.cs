@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using MelsaTor;
-using GenericPolygonInterpolator;
 
 namespace PhysicsTestbed
 {
@@ -179,7 +178,7 @@ namespace PhysicsTestbed
                         // Between keys, both sides are built with hints so the interpolator can
                         // match their contours, then blended at ratio c (0 gives the lower key, 1
                         // the upper).
-                        return GenericPolygonInterpolator.GenericPolygonInterpolator.InterpolatePolygons(lower, upper, boundingFrames.c).poly;
+                        return GenericPolygonInterpolator.InterpolatePolygons(lower, upper, boundingFrames.c).poly;
                     }
                 }
             }
@@ -199,7 +198,7 @@ namespace PhysicsTestbed
                     var lower = boundingFrames.a.GenerateHintPolygonAtOrientation(orientation, billboard);
                     var upper = boundingFrames.b.GenerateHintPolygonAtOrientation(orientation, billboard);
                     // Weights are 1 - c and c, so they always sum to 1.
-                    return GenericPolygonInterpolator.GenericPolygonInterpolator.InterpolatePolygons(new List<Polygon>() { lower, upper }, new List<double>() { (1 - boundingFrames.c), boundingFrames.c });
+                    return GenericPolygonInterpolator.InterpolatePolygons(new List<Polygon>() { lower, upper }, new List<double>() { (1 - boundingFrames.c), boundingFrames.c });
                 }
             }
         }

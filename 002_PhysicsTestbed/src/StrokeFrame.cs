@@ -325,7 +325,7 @@ namespace PhysicsTestbed
             {
                 // Derived views are regenerated from primaries on each update, so they cannot be
                 // deleted on their own.
-                if (point.type == KeyView.Type.Derived) { System.Windows.MessageBox.Show("Cannot delete derived key view.", "Error"); return; }
+                if (point.type == KeyView.Type.Derived) { System.Windows.Forms.MessageBox.Show("Cannot delete derived key view.", "Error"); return; }
                 else if (pointGroup.points.Where(p => p.type == KeyView.Type.Primary).Count() == 1)
                 {
                     // If this is the LAST point in this frame.
@@ -344,7 +344,7 @@ namespace PhysicsTestbed
                 }
                 return;
             }
-            System.Windows.MessageBox.Show("No interpolation point defined at this orientation. Deleting a point is meant only to delete one interpolation point, not the whole stroke.", "Error");
+            System.Windows.Forms.MessageBox.Show("No interpolation point defined at this orientation. Deleting a point is meant only to delete one interpolation point, not the whole stroke.", "Error");
         }
 
         public void ReceiveSpline(Spline spline, Orientation orientation)

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 using MelsaTor;
-using _3DTools;
-using SELRANEX.SpacetimeAffinity;
 
 namespace PhysicsTestbed
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonTools;
+using MelsaTor;
 
 namespace PhysicsTestbed
 {
@@ -12,8 +12,13 @@ namespace PhysicsTestbed
         /// this.
         /// </summary>
         public enum DefaultVisibility { Visible, Invisible };
-        public DefaultVisibility defaultType;
+        public DefaultVisibility defaultType = DefaultVisibility.Visible;
         public List<VisibilityPolygon> polygons = new List<VisibilityPolygon>();
+        public List<Polygon> togglePolygons = new List<Polygon>();
+        /// <summary>
+        /// The stroke that owns this constraint.
+        /// </summary>
+        public Stroke ParentID;
         
         //Empty constructor
         public VisibilityConstraint()
@@ -96,6 +101,22 @@ namespace PhysicsTestbed
             VisibilityConstraint newConstraint = new VisibilityConstraint();
             newConstraint.CopyFromOtherConstraint(this); 
             return newConstraint;
+        }
+
+        public bool VisibleAtOrientation(Orientation orientation)
+        {
+            // Polygons are stored in grid-index space, so the orientation is changed to a
+            // fractional index before the test.
+            Vector2 index = Program.window.angleControlPanel.angleControl.grid.GetFractionalIndexAtOrientation(orientation);
+            bool result = true;
+            if (defaultType == DefaultVisibility.Invisible)
+                result = false;
+            // Only the first contour of each polygon counts. Being inside any polygon flips the
+            // default, and overlapping polygons do not cancel each other.
+            bool isInsideAPolygon = togglePolygons.Any((p) => { return p.contours[0].ContainsPoint(index); });
+            if (isInsideAPolygon)
+                result = !result;
+            return result;
         }
     }
 }

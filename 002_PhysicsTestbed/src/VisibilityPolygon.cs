@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using CommonTools;
+using MelsaTor;
 
 namespace PhysicsTestbed
 {
@@ -20,7 +20,7 @@ namespace PhysicsTestbed
             foreach (Vector3 point in boundaryPoints3d)
             {
                 Vector2 point2d = cam2d.WorldToScreen(point);
-                points.Add(new Point((int)Math.Round(point2d.x), (int)Math.Round(point2d.y)));
+                points.Add(new Point((int)Math.Round(point2d.X), (int)Math.Round(point2d.Y)));
             }
             return points;
         }
