@@ -78,7 +78,7 @@ namespace PhysicsTestbed
                     double nextCLB = currentLengthB + nextdB;
 
                     double nextLOverNextCL_A = nextCLA / lengthA;
-                    double nextLOverNextCL_B = nextCLB / lengthB;
+                    double nextLOverNextCL_B = lengthB > 0 ? nextCLB / lengthB : double.PositiveInfinity;
 
                     bool goNextA = false;
                     bool goNextB = false;

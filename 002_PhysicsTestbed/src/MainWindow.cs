@@ -235,7 +235,7 @@ namespace PhysicsTestbed
             int frame = Program.CurrentFrame;
             strokes = strokes.Where(s => s.frames.Count > 0).ToList();
             Func<Stroke, Stroke> leader = s => strokes.FirstOrDefault(o => o != s && s.sameZOrder != "" && o.name == s.sameZOrder) ?? s;
-            List<Stroke> order = strokes.OrderBy(s => leader(s).GetGoal3DDepth(frame, orientation)).ThenBy(s => leader(s) == s ? 0 : 1).ToList();
+            List<Stroke> order = strokes.OrderBy(s => leader(s).GetGoal3DDepth(frame, orientation)).ThenBy(s => strokes.IndexOf(leader(s))).ThenBy(s => leader(s) == s ? 0 : 1).ToList();
 
             var pairs = strokes.SelectMany(s => s.overlapConstraints).Select(oc => oc.GetConstraint(orientation)).Where(c => c != null).ToList();
             for (int pass = 0; pass < order.Count; pass++)
@@ -273,6 +273,8 @@ namespace PhysicsTestbed
         {
             strokeInstancesInvalid = true;
             viewPanel.renderBox.Invalidate();
+            // The grid shows the selected strokes' key views, which an edit may have changed.
+            angleControlPanel.angleControl.Invalidate();
             if (immediately)
                 viewPanel.renderBox.Update();
         }
@@ -364,7 +366,11 @@ namespace PhysicsTestbed
             if (path == "")
                 guideTextures.Remove(index);
             else
-                guideTextures[index] = sGl.LoadTexture(path);
+            {
+                TextureInfo image = sGl.LoadTexture(path);
+                if (image != null)
+                    guideTextures[index] = image;
+            }
             InvalidateView();
         }
         #endregion

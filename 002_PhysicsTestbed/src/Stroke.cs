@@ -51,7 +51,7 @@ namespace PhysicsTestbed
                 
                 strokeFrame.frameNo = frame;
                 strokeFrame.stroke = this;
-                frames.Add(strokeFrame);
+                frames.Insert(frames.Count(f => f.frameNo < frame), strokeFrame);
             }
             
             return strokeFrame;

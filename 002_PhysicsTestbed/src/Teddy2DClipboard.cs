@@ -83,8 +83,9 @@ namespace PhysicsTestbed
 							// moves the spline so it lines up with where the stroke renders at
 							// this orientation.
 							Vector2 movement = newRendered.contours[0].CenterOfMass - instance.renderedPolygon.contours[0].CenterOfMass;
-							instance.spline.ApplyTransformation(Matrix4x4.TranslationMatrix(new Vector3(movement, 0)));
-							instance.stroke.ReceiveSpline(instance.spline, Program.CurrentFrame, Program.CurrentOrientation);
+							Spline spline = new Spline(instance.spline);
+							spline.ApplyTransformation(Matrix4x4.TranslationMatrix(new Vector3(movement, 0)));
+							instance.stroke.ReceiveSpline(spline, Program.CurrentFrame, Program.CurrentOrientation);
 						}
 					}
 				}

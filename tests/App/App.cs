@@ -9,7 +9,7 @@ namespace Tests
 {
     /// <summary>
     /// One main window, shown as Program.Main shows it, shared by the application's tests; they run
-    /// one at a time and each starts from an empty model at frame 0 and grid index (0, 0).
+    /// one at a time and each starts from an empty model at frame 0, grid index (0, 0), zoom 1 and centre (0, 0).
     /// </summary>
     public class AppFixture : IDisposable
     {
@@ -42,6 +42,8 @@ namespace Tests
             Window.parts.Clear();
             Window.animationPanel.timeline.CurrentFrame = 0;
             Grid.SelectIndex(Vector2.ZERO);
+            Window.viewPanel.Zoom = 1;
+            Window.viewPanel.ScreenCenter = Vector2.ZERO;
             Window.UpdateSelectedStrokes();
         }
 

@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using MelsaTor;
 using PhysicsTestbed;
 using Xunit;
@@ -10,6 +13,42 @@ namespace Tests
     {
         public ViewTests() { App.Reset(); }
 
+        static MainWindow W { get { return App.Window; } }
+        static AngleControlPanel Panel { get { return W.angleControlPanel; } }
+
+        // A press on the orientation grid at grid coordinates x, y (dragged through any further pairs).
+        static void GridClick(params double[] xy)
+        {
+            AngleControl g = App.Grid;
+            Func<int, MouseEventArgs> at = i => new MouseEventArgs(MouseButtons.Left, 1,
+                (int)Math.Round(g.ScreenOrigin.X + xy[i] * g.Spacing.X), (int)Math.Round(g.ScreenOrigin.Y - xy[i + 1] * g.Spacing.Y), 0);
+            Action<string, MouseEventArgs> raise = (name, e) => typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(g, new object[] { e });
+            raise("OnMouseDown", at(0));
+            for (int i = 2; i < xy.Length; i += 2)
+                raise("OnMouseMove", at(i));
+            raise("OnMouseUp", at(xy.Length - 2));
+        }
+
+        static void ClickPolygon()
+        {
+            int[] xy = { 2, 2, 8, 2, 8, -2, 2, -2, 2, 2 };
+            for (int i = 0; i < xy.Length; i += 2)
+                GridClick(xy[i], xy[i + 1]);
+        }
+
+        static Stroke New(double x, double y, string name)
+        {
+            W.SelectedStrokes.Clear();
+            Stroke s = App.DrawClosed(App.Square(x, y, 100));
+            W.strokePanel.nameTextBox.Text = name;
+            return s;
+        }
+
+        static double Area(Polygon p)
+        {
+            return Math.Abs(p.contours.Sum(c => c.vertices.Select((v, i) => v.pos.CrossProduct(c.vertices[(i + 1) % c.vertices.Count].pos)).Sum())) / 2;
+        }
+
         [Fact]
         public void StrokeDrawnAtTwoIndicesIsInterpolatedBetween()
         {
@@ -20,6 +59,144 @@ namespace Tests
             Assert.False(App.Instance(stroke).primary);
             double width = App.Instance(stroke).poly.contours[0].FindBoundingBox().Side.X;
             Assert.InRange(width, 110, 190);
+        }
+
+        [Fact]
+        public void MirrorOptionsDeriveKeyViewsAndDeleteKeyViewRemovesThemToTheStroke()
+        {
+            Stroke stroke = App.DrawClosed(App.Square(0, 0, 100));
+            InterpolationGroup g = stroke.FindFrame(0).pointGroup;
+            KeyView back = g.FindPoint(new Point2(20, 0));
+            Assert.Equal(KeyView.Type.Derived, back.type);
+            Assert.Equal(-g.FindPoint(new Point2(0, 0)).spline.handles[1].position.X, back.spline.handles[1].position.X, 6);
+            Assert.Equal(KeyView.Type.Derived, g.FindPoint(new Point2(3, 5)).type);
+            W.strokePanel.mirrorFrontToBackCheckBox.Checked = false;
+            Assert.Null(g.FindPoint(new Point2(20, 0)));
+
+            App.Grid.SelectIndex(new Vector2(10, 0));
+            App.DrawClosed(App.Square(0, 0, 200));
+            Assert.Equal(KeyView.Type.Primary, g.FindPoint(new Point2(10, 0)).type);
+            W.strokePanel.deleteKeyViewButton.PerformClick();
+            Assert.Null(g.FindPoint(new Point2(10, 0)));
+            App.Grid.SelectIndex(Vector2.ZERO);
+            W.strokePanel.deleteKeyViewButton.PerformClick();
+            Assert.Empty(W.AllStrokes);
+            Assert.Empty(W.SelectedStrokes);
+        }
+
+        [Fact]
+        public void HysteresisCellsTakeTheShapeAtTheirNearestEdge()
+        {
+            Stroke stroke = App.DrawClosed(App.Square(0, 0, 100));
+            App.Grid.SelectIndex(new Vector2(10, 0));
+            App.DrawClosed(App.Square(0, 0, 200));
+            App.Grid.SelectIndex(new Vector2(5, 0.5));
+            double edge = Area(App.Instance(stroke).poly);
+
+            Panel.toggleHysteresisCheckBox.Checked = true;
+            GridClick(5.5, 0.5, 6.5, 0.5);
+            Assert.Equal(new[] { new Point2(5, 1), new Point2(6, 1) }, stroke.hysteresisBlocks);
+            App.Grid.SelectIndex(new Vector2(5.3, 0.5));
+            Assert.Equal(edge, Area(App.Instance(stroke).poly), 6);
+
+            GridClick(5.5, 0.5);
+            Panel.toggleHysteresisCheckBox.Checked = false;
+            Assert.Equal(new[] { new Point2(6, 1) }, stroke.hysteresisBlocks);
+            App.Grid.SelectIndex(new Vector2(5.3, 0.5));
+            Assert.True(Area(App.Instance(stroke).poly) > edge * 1.01);
+        }
+
+        [Fact]
+        public void ToggleVisibilityPolygonHidesTheStrokeInsideAndDefaultInvisibleFlipsIt()
+        {
+            Stroke stroke = App.DrawClosed(App.Square(0, 0, 100));
+            Panel.addVisibilityPolygonCheckBox.Checked = true;
+            ClickPolygon();
+            Assert.False(Panel.addVisibilityPolygonCheckBox.Checked);
+            Assert.True(stroke.visibilityConstraint.togglePolygons.Single().contours[0].Closed);
+            Func<double, bool> visibleAt = x => { App.Grid.SelectIndex(new Vector2(x, 0)); return App.Instance(stroke).visible; };
+            Assert.False(visibleAt(5));
+            Assert.True(visibleAt(0));
+
+            Panel.controlsTabControl.SelectedTab = Panel.visibilityTabPage;
+            Panel.defaultInvisibleRadioButton.Checked = true;
+            Assert.False(visibleAt(0));
+            Assert.True(visibleAt(5));
+            Panel.defaultVisibleRadioButton.Checked = true;
+
+            Panel.removeVisibilityPolygonCheckBox.Checked = true;
+            GridClick(8, -2);
+            Assert.Empty(stroke.visibilityConstraint.togglePolygons);
+        }
+
+        [Fact]
+        public void OverlapDefaultAndOverPolygonOrderTwoStrokes()
+        {
+            Stroke a = New(0, 0, ""), b = New(0, 50, "");
+            W.SelectedStrokes.Add(a);
+            W.UpdateSelectedStrokes();
+            Func<double, Stroke[]> orderAt = x => W.SortByDepth(W.AllStrokes, new Vector2(x, 0)).ToArray();
+            Assert.Equal(new[] { a, b }, orderAt(5));
+
+            Panel.controlsTabControl.SelectedTab = Panel.overlapTabPage;
+            Panel.overlapDefaultUnderRadioButton.Checked = true;
+            Assert.Equal(new[] { b, a }, orderAt(5));
+            Panel.addOverPolygonCheckBox.Checked = true;
+            ClickPolygon();
+            Assert.Equal(new[] { a, b }, orderAt(5));
+            Assert.Equal(new[] { b, a }, orderAt(0));
+            Panel.addUnderPolygonCheckBox.Checked = true;
+            ClickPolygon();
+            Assert.Equal(new[] { b, a }, orderAt(5)); // in both polygons: the default decides
+            Panel.overlapDefault3DRadioButton.Checked = true;
+        }
+
+        [Fact]
+        public void StrokePropertiesShapeZOrderAndDelete()
+        {
+            Stroke a = New(0, 0, "a"), y = New(60, 0, "y"), z = New(120, 0, "z");
+            W.strokePanel.sameZOrderTextBox.Text = "a";
+            var order = W.SortByDepth(W.AllStrokes, new Vector2(5, 0));
+            Assert.Equal(order.IndexOf(a) + 1, order.IndexOf(z));
+
+            double whole = Area(App.Instance(z).csgPolygon);
+            W.strokePanel.shapeCSGTextBox.Text = "z - y";
+            Assert.InRange(Area(App.Instance(z).csgPolygon), whole / 4, whole * 0.9);
+
+            W.SelectedStrokes.Add(a);
+            W.strokePanel.deleteStrokeButton.PerformClick();
+            Assert.Equal(new[] { y }, W.AllStrokes);
+            Assert.Empty(W.SelectedStrokes);
+        }
+
+        [Fact]
+        public void ShapeExpressionOperatorsChainLeftAndBadOnesFallBack()
+        {
+            Stroke a = New(0, 0, "a");
+            New(50, 50, "b");
+            W.SelectedStrokes[0] = a;
+            W.UpdateSelectedStrokes();
+            Func<string, double> area = e => { W.strokePanel.shapeCSGTextBox.Text = e; return Area(App.Instance(a).csgPolygon); };
+            double whole = area(""), cut = area("a - b"), union = area("a U b"), tol = whole / 1000;
+            Assert.InRange(cut, whole / 2, whole * 0.95);
+            Assert.Equal(union, area("a+b"), 6);
+            Assert.InRange(area("a^b") - (whole - cut), -tol, tol);
+            Assert.InRange(area("a X b") - (union - whole + cut), -tol, tol);
+            Assert.InRange(area("a - b U b") - union, -tol, tol);
+            Assert.InRange(area("a-(b U b)") - cut, -tol, tol);
+            foreach (string bad in new[] { "a - (b", "a - zz", "a % b" })
+            {
+                W.strokePanel.shapeCSGTextBox.Text = bad;
+                Assert.Same(App.Instance(a).renderedPolygon, App.Instance(a).csgPolygon);
+            }
+        }
+
+        [Fact]
+        public void SameZOrderPutsTheStrokeRightAfterItsLeaderAtEqualDepth()
+        {
+            Stroke a = New(0, 0, "a"), y = New(0, 0, "y"), z = New(0, 0, "z");
+            z.sameZOrder = "a";
+            Assert.Equal(new[] { a, z, y }, W.SortByDepth(W.AllStrokes, Vector2.ZERO));
         }
     }
 }
