@@ -323,7 +323,8 @@ namespace PhysicsTestbed
                 double.TryParse(guidesPanel.guideOffsetX.Text, out x);
                 double.TryParse(guidesPanel.guideOffsetY.Text, out y);
                 double.TryParse(guidesPanel.guideOffsetZ.Text, out z);
-                Matrix4x4 scaling = new Matrix4x4(Vector3.UNIT_X * scale, Vector3.UNIT_Y * scale, Vector3.UNIT_Z * scale);
+                // The model's Y points up and the view's down, so Y is flipped to show it upright.
+                Matrix4x4 scaling = new Matrix4x4(Vector3.UNIT_X * scale, Vector3.UNIT_Y * -scale, Vector3.UNIT_Z * scale);
                 sGl.DrawMesh(guideMesh, Program.CurrentOrientation.MatrixForm * Matrix4x4.TranslationMatrix(new Vector3(x, y, z)) * scaling);
             }
         }

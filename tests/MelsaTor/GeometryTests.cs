@@ -133,5 +133,19 @@ namespace Tests
             Assert.True(s.Distance(new Vector2(11, 5), out before) < 1);
             Assert.Same(s.handles[1], before);
         }
+
+        [Fact]
+        public void OrientationEqualityAndRotationAnglesInvertTheGrid()
+        {
+            var grid = new PhysicsTestbed.InterpolationGrid(40, 10);
+            Vector2 index = new Vector2(-7, 3);
+            Orientation o = grid.GetOrientationAtIndex(index);
+            Vector2 back = grid.GetFractionalIndexAtOrientation(o);
+            Assert.True(back.Distance(index) < 1e-9);
+            Assert.True(o == grid.GetOrientationAtIndex(new Point2(-7, 3)));
+            Assert.Equal(o.GetHashCode(), new Orientation(o).GetHashCode());
+            Assert.True(o != grid.GetOrientationAtIndex(new Vector2(-7, 2)));
+            Assert.True(o.Z.X < 0); // the left half of the grid looks from the left
+        }
     }
 }

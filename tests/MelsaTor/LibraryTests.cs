@@ -209,7 +209,7 @@ namespace Tests
         public class Holder : BaseCloneable
         {
             public Item single = new Item();
-            public Item[] list = { new Item { value = 1 }, new Item { value = 2 } };
+            public List<Item> list = new List<Item> { new Item { value = 1 }, new Item { value = 2 } };
         }
 
         [Fact]
