@@ -43,7 +43,6 @@ namespace MelsaTor
         public Control control;
         public Vector2 MousePos = Vector2.ZERO;
         public bool LmbState;
-        public bool RmbState;
         public object MouseOwner;
 
         public Vector2 ScreenCenter = Vector2.ZERO;
@@ -77,7 +76,6 @@ namespace MelsaTor
                 }
                 else if (e.Button == MouseButtons.Right)
                 {
-                    RmbState = true;
                     RmbDown.Invoke(this);
                 }
             };
@@ -92,7 +90,6 @@ namespace MelsaTor
                 }
                 else if (e.Button == MouseButtons.Right)
                 {
-                    RmbState = false;
                     RmbUp.Invoke(this);
                     MouseOwner = null;
                 }

@@ -8,30 +8,29 @@ namespace MelsaTor
 {
     /// <summary>
     /// sGl's drawing: a plain stand-in for the OpenGL renderer, which is not available here. It
-    /// draws with System.Drawing into the control that was made current, in world coordinates:
-    /// screen = (world - ScreenCenter) * Zoom + the control's centre. Widths and radii are pixels.
+    /// draws with System.Drawing into the control that was made current, in the world coordinates
+    /// of that control's InputHandler. Widths and radii are pixels.
     /// </summary>
     public static partial class sGl
     {
         public static Control Current;
         public static Graphics Graphics;
-        public static Vector2 ScreenCenter = Vector2.ZERO;
-        public static double Zoom = 1;
+        public static InputHandler View;
 
         /// <summary>
-        /// Starts drawing a frame of control into g.
+        /// Starts drawing a frame of the view's control into g.
         /// </summary>
-        public static void MakeCurrent(Control control, Graphics g)
+        public static void MakeCurrent(InputHandler view, Graphics g)
         {
-            Current = control;
+            Current = view.control;
+            View = view;
             Graphics = g;
             g.SmoothingMode = SmoothingMode.AntiAlias;
         }
 
         public static PointF ToScreen(Vector2 world)
         {
-            Vector2 s = (world - ScreenCenter) * Zoom + new Vector2(Current.ClientSize) / 2;
-            return s.DrawingPointF;
+            return View.WorldToScreen(world).DrawingPointF;
         }
 
         public static void DrawLine(Vector2 a, Color colorA, Vector2 b, Color colorB)
@@ -91,7 +90,7 @@ namespace MelsaTor
         public static void DrawTexture(TextureInfo texture, Vector2 center)
         {
             PointF c = ToScreen(center);
-            float w = (float)(texture.bitmap.Width * Zoom), h = (float)(texture.bitmap.Height * Zoom);
+            float w = (float)(texture.bitmap.Width * View.Zoom), h = (float)(texture.bitmap.Height * View.Zoom);
             Graphics.DrawImage(texture.bitmap, c.X - w / 2, c.Y - h / 2, w, h);
         }
 

@@ -301,9 +301,7 @@ namespace PhysicsTestbed
         void renderBox_Paint(object sender, PaintEventArgs e)
         {
             renderingMutex.WaitOne();
-            sGl.MakeCurrent(viewPanel.renderBox, e.Graphics);
-            sGl.ScreenCenter = viewPanel.ScreenCenter;
-            sGl.Zoom = viewPanel.Zoom;
+            sGl.MakeCurrent(viewPanel.input, e.Graphics);
             if (guidesPanel.guideVisible.Checked)
                 DrawGuides();
             if (guidesPanel.cartoonVisibleCheckBox.Checked)

@@ -142,9 +142,7 @@ namespace Tests
             Assert.Equal(2 * ViewPanel.ZoomStep, view.Zoom, 9);
 
             input.MousePos = Screen(V(-20, 10));
-            input.RmbState = true;
             input.RmbDown.Invoke(input);
-            input.RmbState = false;
             input.RmbUp.Invoke(input);
             input.MouseOwner = null;
             Assert.True(view.ScreenCenter.Distance(V(-20, 10)) < 1e-9);

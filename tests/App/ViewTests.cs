@@ -44,11 +44,6 @@ namespace Tests
             return s;
         }
 
-        static double Area(Polygon p)
-        {
-            return Math.Abs(p.contours.Sum(c => c.vertices.Select((v, i) => v.pos.CrossProduct(c.vertices[(i + 1) % c.vertices.Count].pos)).Sum())) / 2;
-        }
-
         [Fact]
         public void StrokeDrawnAtTwoIndicesIsInterpolatedBetween()
         {
@@ -91,19 +86,19 @@ namespace Tests
             App.Grid.SelectIndex(new Vector2(10, 0));
             App.DrawClosed(App.Square(0, 0, 200));
             App.Grid.SelectIndex(new Vector2(5, 0.5));
-            double edge = Area(App.Instance(stroke).poly);
+            double edge = GeometryTests.Area(App.Instance(stroke).poly);
 
             Panel.toggleHysteresisCheckBox.Checked = true;
             GridClick(5.5, 0.5, 6.5, 0.5);
             Assert.Equal(new[] { new Point2(5, 1), new Point2(6, 1) }, stroke.hysteresisBlocks);
             App.Grid.SelectIndex(new Vector2(5.3, 0.5));
-            Assert.Equal(edge, Area(App.Instance(stroke).poly), 6);
+            Assert.Equal(edge, GeometryTests.Area(App.Instance(stroke).poly), 6);
 
             GridClick(5.5, 0.5);
             Panel.toggleHysteresisCheckBox.Checked = false;
             Assert.Equal(new[] { new Point2(6, 1) }, stroke.hysteresisBlocks);
             App.Grid.SelectIndex(new Vector2(5.3, 0.5));
-            Assert.True(Area(App.Instance(stroke).poly) > edge * 1.01);
+            Assert.True(GeometryTests.Area(App.Instance(stroke).poly) > edge * 1.01);
         }
 
         [Fact]
@@ -159,9 +154,9 @@ namespace Tests
             var order = W.SortByDepth(W.AllStrokes, new Vector2(5, 0));
             Assert.Equal(order.IndexOf(a) + 1, order.IndexOf(z));
 
-            double whole = Area(App.Instance(z).csgPolygon);
+            double whole = GeometryTests.Area(App.Instance(z).csgPolygon);
             W.strokePanel.shapeCSGTextBox.Text = "z - y";
-            Assert.InRange(Area(App.Instance(z).csgPolygon), whole / 4, whole * 0.9);
+            Assert.InRange(GeometryTests.Area(App.Instance(z).csgPolygon), whole / 4, whole * 0.9);
 
             W.SelectedStrokes.Add(a);
             W.strokePanel.deleteStrokeButton.PerformClick();
@@ -176,7 +171,7 @@ namespace Tests
             New(50, 50, "b");
             W.SelectedStrokes[0] = a;
             W.UpdateSelectedStrokes();
-            Func<string, double> area = e => { W.strokePanel.shapeCSGTextBox.Text = e; return Area(App.Instance(a).csgPolygon); };
+            Func<string, double> area = e => { W.strokePanel.shapeCSGTextBox.Text = e; return GeometryTests.Area(App.Instance(a).csgPolygon); };
             double whole = area(""), cut = area("a - b"), union = area("a U b"), tol = whole / 1000;
             Assert.InRange(cut, whole / 2, whole * 0.95);
             Assert.Equal(union, area("a+b"), 6);

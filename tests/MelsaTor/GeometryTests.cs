@@ -18,7 +18,7 @@ namespace Tests
             return p;
         }
 
-        static double Area(Polygon p)
+        internal static double Area(Polygon p)
         {
             double area = 0;
             foreach (Contour2 c in p.contours)
