@@ -54,7 +54,7 @@ namespace MelsaTor {
             IDictionary dict = (IDictionary)mFields[i].GetValue(o);
             if(dict == cust) { dict = (IDictionary)Activator.CreateInstance(dict.GetType(), cust); mFields[i].SetValue(o, dict); }
             j = 0;
-            foreach(DictionaryEntry entry in cust) {
+            foreach(DictionaryEntry entry in (IDictionary)cust) {
               interfaze = entry.Value.GetType().GetInterface("ICloneable", true);
               if(interfaze != null) {
                 ICloneable clone = (ICloneable)entry.Value;

@@ -12,6 +12,7 @@ namespace PhysicsTestbed
 		public bool overPolygon = true;
 		public Polygon currentPoly = null;
 		public Contour2 currentContour = null;
+		List<Polygon> currentTarget = null;
 		private AngleControl angleControl = null;
 
 		public override void Initialize()
@@ -19,23 +20,15 @@ namespace PhysicsTestbed
 			angleControl = Program.window.angleControlPanel.angleControl;
 		}
 
-		List<Polygon> TargetPolygons
-		{
-			get
-			{
-				OverlapConstraint oc = angleControl.GetOrGenerateOverlapConstraint();
-				return overPolygon ? oc.overPolygons : oc.underPolygons;
-			}
-		}
-
 		/// <summary>
-		/// An unfinished polygon is taken back off the constraint, as AddVisibilityPolygonTool does.
+		/// An unfinished polygon is taken back off the constraint it was added to, as
+		/// AddVisibilityPolygonTool does.
 		/// </summary>
 		public override void OnDisable()
 		{
 			if (currentPoly != null)
 			{
-				TargetPolygons.Remove(currentPoly);
+				currentTarget.Remove(currentPoly);
 				currentPoly = null;
 				currentContour = null;
 			}
@@ -52,7 +45,9 @@ namespace PhysicsTestbed
 				currentContour = currentPoly.CreateContour();
 				currentContour.AddVertex(index.Vector2);
 				currentContour.Closed = false;
-				TargetPolygons.Add(currentPoly);
+				OverlapConstraint oc = angleControl.GetOrGenerateOverlapConstraint();
+				currentTarget = overPolygon ? oc.overPolygons : oc.underPolygons;
+				currentTarget.Add(currentPoly);
 			}
 			else if (currentContour.LastVertex.pos.Point2 != index)
 			{

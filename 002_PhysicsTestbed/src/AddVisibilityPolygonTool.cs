@@ -7,6 +7,7 @@ namespace PhysicsTestbed
 	{
 		public Polygon currentPoly = null;
 		public Contour2 currentContour = null;
+		List<Polygon> currentTarget = null;
 		private AngleControl angleControl = null;
 
 		public override void Initialize()
@@ -15,14 +16,14 @@ namespace PhysicsTestbed
 		}
 
 		/// <summary>
-		/// An unfinished polygon is taken back off the selected stroke so that no open contour
-		/// remains in its toggle list.
+		/// An unfinished polygon is taken back off the stroke it was added to so that no open
+		/// contour remains in its toggle list.
 		/// </summary>
 		public override void OnDisable()
 		{
 			if (currentPoly != null)
 			{
-				Program.window.SelectedStrokes[0].visibilityConstraint.togglePolygons.Remove(currentPoly);
+				currentTarget.Remove(currentPoly);
 				currentPoly = null;
 				currentContour = null;
 			}
@@ -41,7 +42,8 @@ namespace PhysicsTestbed
 				currentContour.Closed = false;
 				// The polygon joins the first selected stroke at once, while still open, so it is
 				// drawn as it is built.
-				Program.window.SelectedStrokes[0].visibilityConstraint.togglePolygons.Add(currentPoly);
+				currentTarget = Program.window.SelectedStrokes[0].visibilityConstraint.togglePolygons;
+				currentTarget.Add(currentPoly);
 			}
 			else
 			{

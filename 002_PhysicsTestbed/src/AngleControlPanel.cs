@@ -42,6 +42,18 @@ namespace PhysicsTestbed
             // Visibility and overlap tabs depend on how many strokes are selected, so a new
             // selection returns to orientation.
             controlsTabControl.SelectedTab = orientationTabPage;
+            // The polygon tools act on the selection, so they end with it; the default radios are
+            // loaded from the new one while the orientation tab shows, so loading writes nothing.
+            addVisibilityPolygonCheckBox.Checked = removeVisibilityPolygonCheckBox.Checked = false;
+            addOverPolygonCheckBox.Checked = addUnderPolygonCheckBox.Checked = removeOverlapPolygonCheckBox.Checked = false;
+            if (Program.window.SelectedStrokes.Count == 1)
+                (Program.window.SelectedStrokes[0].visibilityConstraint.defaultType == VisibilityConstraint.DefaultVisibility.Visible ? defaultVisibleRadioButton : defaultInvisibleRadioButton).Checked = true;
+            if (Program.window.SelectedStrokes.Count == 2)
+            {
+                OverlapConstraint overlap = angleControl.GetOverlapConstraint();
+                OverlapConstraint.DefaultType type = overlap == null ? OverlapConstraint.DefaultType.Default3D : overlap.defaultType;
+                (type == OverlapConstraint.DefaultType.Over ? overlapDefaultOverRadioButton : type == OverlapConstraint.DefaultType.Under ? overlapDefaultUnderRadioButton : overlapDefault3DRadioButton).Checked = true;
+            }
         }
 
         public void InvalidateRenderBox()

@@ -95,6 +95,7 @@ namespace PhysicsTestbed
                 Program.window.guide3DModelFilename = "";
                 loadGuide3DModelButton.Text = "Load 3D guide model";
             }
+            Program.window.InvalidateView();
         }
 
         void swapGuideRenderingButton_Click(object sender, EventArgs e)
@@ -198,6 +199,7 @@ namespace PhysicsTestbed
             this.guideOffsetZ.Size = new System.Drawing.Size(32, 20);
             this.guideOffsetZ.TabIndex = 126;
             this.guideOffsetZ.Text = "0";
+            this.guideOffsetZ.TextChanged += new System.EventHandler(this.guideVisible_CheckedChanged);
             // 
             // guideOffsetY
             // 
@@ -206,6 +208,7 @@ namespace PhysicsTestbed
             this.guideOffsetY.Size = new System.Drawing.Size(32, 20);
             this.guideOffsetY.TabIndex = 125;
             this.guideOffsetY.Text = "0";
+            this.guideOffsetY.TextChanged += new System.EventHandler(this.guideVisible_CheckedChanged);
             // 
             // guide3DModelZoomTextBox
             // 
@@ -214,15 +217,16 @@ namespace PhysicsTestbed
             this.guide3DModelZoomTextBox.Size = new System.Drawing.Size(32, 20);
             this.guide3DModelZoomTextBox.TabIndex = 123;
             this.guide3DModelZoomTextBox.Text = "1.0";
+            this.guide3DModelZoomTextBox.TextChanged += new System.EventHandler(this.guideVisible_CheckedChanged);
             // 
             // guideOffsetX
             // 
-            this.guideOffsetX.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.guideOffsetX.Location = new System.Drawing.Point(16, 104);
             this.guideOffsetX.Name = "guideOffsetX";
             this.guideOffsetX.Size = new System.Drawing.Size(32, 20);
             this.guideOffsetX.TabIndex = 124;
             this.guideOffsetX.Text = "0";
+            this.guideOffsetX.TextChanged += new System.EventHandler(this.guideVisible_CheckedChanged);
             // 
             // loadGuide3DModelButton
             // 

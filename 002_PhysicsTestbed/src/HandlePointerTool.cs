@@ -33,6 +33,8 @@ namespace PhysicsTestbed
 
             input.MouseOwner = this;
             mouseDownWorldPos = input.MouseWorldPos;
+            // A press grabs nothing until the second pick below says so.
+            mode = Mode.Selected;
 
             StrokeInstance selected = null;
 

@@ -141,15 +141,15 @@ namespace PhysicsTestbed
                     multiple = Polygon.Union(multiple, newPoly);
                 }
 
-                // When only half the grid is shown, each block is also added at its mirror -X,
-                // keeping the blocked region symmetric for mirrored left-side views.
+                // When only half the grid is shown, each block is also added at its mirror about
+                // x = 0, keeping the blocked region symmetric for mirrored left-side views.
                 if (!Program.window.angleControlPanel.fullGridCheckBox.Checked)
                 {
                     foreach (var block in hysteresisBlocks)
                     {
                         var newPoly = new Polygon();
                         var contour = newPoly.CreateContour();
-                        var bb = new BoundingBox2(); var p = new Point2(-block.X, block.Y);
+                        var bb = new BoundingBox2(); var p = new Point2(-block.X - 1, block.Y);
                         bb.AddPoint(p.Vector2); bb.AddPoint(p.Vector2 + new Vector2(1, -1));
                         for (int i = 0; i < 4; i++)
                             contour.AddVertex(bb.Corners[i]);

@@ -274,6 +274,7 @@ namespace PhysicsTestbed
             // 
             // StrokePanel
             // 
+            this.AutoScroll = true;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.CloseButton = false;

@@ -51,6 +51,7 @@ namespace PhysicsTestbed
                     Program.window.SelectedStrokes[0].hysteresisBlocks.Add(mousePos);
                 }
                 Program.window.InvalidateAngleControl();
+                Program.window.InvalidateView();
             }
         }
 
@@ -75,6 +76,7 @@ namespace PhysicsTestbed
                         Program.window.SelectedStrokes[0].hysteresisBlocks.Add(mousePos);
                 }
                 Program.window.InvalidateAngleControl(true);
+                Program.window.InvalidateView();
             }
         }
     }

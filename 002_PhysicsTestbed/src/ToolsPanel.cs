@@ -37,6 +37,8 @@ namespace PhysicsTestbed
 		{
 			if (!hintsRadioButton.Checked)
 				MessageBox.Show("This button deletes the selected color hint for the selected stroke. You must select the hint tool before you can click it.");
+			else
+				Program.window.hintsTool.RmbDown(Program.window.viewPanel.input);
 		}
 
 		private void ToolsPanel_Load(object sender, EventArgs e)

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MelsaTor;
 using PhysicsTestbed;
@@ -75,6 +76,17 @@ namespace Tests
         public static Vector2[] Square(double x, double y, double side)
         {
             return new[] { new Vector2(x, y), new Vector2(x + side, y), new Vector2(x + side, y + side), new Vector2(x, y + side) };
+        }
+
+        /// <summary>
+        /// Holds or releases a modifier key for Control.ModifierKeys: Mono's X11 driver reads it from
+        /// this key state table.
+        /// </summary>
+        public static void Hold(Keys key, bool down)
+        {
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+            object keyboard = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("Keyboard", flags).GetValue(null);
+            ((byte[])keyboard.GetType().GetField("key_state_table", flags).GetValue(keyboard))[(int)key] = (byte)(down ? 0x80 : 0);
         }
 
         public static StrokeInstance Instance(Stroke stroke)

@@ -58,6 +58,11 @@ namespace Tests
             Hint hint = Assert.Single(view.hints);
             Assert.Equal(1, hint.color);
             Assert.InRange(hint.position.Distance(new Vector2(100, 50)), 0, 1);
+            W.toolsPanel.hintColorComboBox.SelectedIndex = 0;
+            App.Click(new Vector2(0, 50));
+            ((Button)W.toolsPanel.Controls.Find("deleteHintButton", true)[0]).PerformClick();
+            Assert.Equal(new[] { hint }, view.hints);
+            W.toolsPanel.hintColorComboBox.SelectedIndex = 1;
             App.ViewInput.RmbDown.Invoke(App.ViewInput);
             Assert.Empty(view.hints);
         }
@@ -106,6 +111,55 @@ namespace Tests
                 g.swapGuideRenderingButton.PerformClick();
             }
             finally { W.strokePanel.Activate(); }
+        }
+
+        [Fact]
+        public void GuideModelIsRedrawnAtOnceAtItsScaleAndOffset()
+        {
+            GuidesPanel g = W.guidesPanel;
+            RenderBox box = W.viewPanel.renderBox;
+            int paints = 0;
+            PaintEventHandler count = (s, e) => paints++;
+            // Whether the view repainted by itself, then the rightmost column the model covers just above
+            // the origin (-1: none).
+            Func<bool> redrawn = () => { paints = 0; Application.DoEvents(); return paints > 0; };
+            Func<int> right = () =>
+            {
+                using (var bitmap = new System.Drawing.Bitmap(box.Width, box.Height))
+                {
+                    box.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, box.Width, box.Height));
+                    return Enumerable.Range(0, box.Width).Where(x => bitmap.GetPixel(x, box.Height / 2 - 10).GetBrightness() < 0.9).DefaultIfEmpty(-1).Last();
+                }
+            };
+            g.Activate();
+            box.Paint += count;
+            try
+            {
+                Assert.Equal(g.guideOffsetY.Top, g.guideOffsetX.Top);
+                W.guideMesh = TriMesh.LoadObj(Data("cube.obj"), new Vector3f(100, 100, 100));
+                g.guideVisible.Checked = true;
+                Assert.True(redrawn());
+                int x = right();
+                Assert.NotEqual(-1, x);
+                g.guideOffsetX.Text = "40";
+                Assert.True(redrawn());
+                Assert.InRange(right() - x, 39, 41);
+                g.guide3DModelZoomTextBox.Text = "2";
+                Assert.True(redrawn());
+                Assert.InRange(right() - x, 139, 141);
+                g.loadGuide3DModelButton.PerformClick();
+                Assert.True(redrawn());
+                Assert.Equal(-1, right());
+            }
+            finally
+            {
+                box.Paint -= count;
+                g.guideOffsetX.Text = "0";
+                g.guide3DModelZoomTextBox.Text = "1.0";
+                g.guideVisible.Checked = false;
+                W.guideMesh = null;
+                W.strokePanel.Activate();
+            }
         }
 
         [Fact]

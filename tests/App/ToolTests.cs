@@ -103,6 +103,11 @@ namespace Tests
             // Two moves: each offset is the step since the previous move.
             Drag(Screen(edge), Screen(edge + V(10, 5)), Screen(edge + V(30, 20)));
             AssertHandles(stroke, App.Square(30, 20, 100));
+            // After a drag, a modifier click that moves while pressed only changes the selection.
+            App.Hold(System.Windows.Forms.Keys.ShiftKey, true);
+            try { Drag(Screen(edge + V(30, 20)), Screen(edge + V(40, 20))); }
+            finally { App.Hold(System.Windows.Forms.Keys.ShiftKey, false); }
+            AssertHandles(stroke, App.Square(30, 20, 100));
 
             App.Window.toolsPanel.handlePointerRadioButton.Checked = true;
             Drag(Screen(V(134, 20)), Screen(V(144, 20)), Screen(V(154, 30)));

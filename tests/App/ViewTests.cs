@@ -85,20 +85,37 @@ namespace Tests
             Stroke stroke = App.DrawClosed(App.Square(0, 0, 100));
             App.Grid.SelectIndex(new Vector2(10, 0));
             App.DrawClosed(App.Square(0, 0, 200));
-            App.Grid.SelectIndex(new Vector2(5, 0.5));
-            double edge = GeometryTests.Area(App.Instance(stroke).poly);
+            Func<double> area = () => GeometryTests.Area(App.Instance(stroke).poly);
+            // The view shows the shape at the given edge point of the picked orientation.
+            Action<Func<Vector2, Vector2>> shapeAt = edgePoint =>
+            {
+                double shown = area();
+                App.Grid.SelectIndex(edgePoint(App.Grid.currentIndex));
+                Assert.Equal(area(), shown, 6);
+            };
 
+            // Ctrl picks the point between indices where the press lands.
             Panel.toggleHysteresisCheckBox.Checked = true;
-            GridClick(5.5, 0.5, 6.5, 0.5);
-            Assert.Equal(new[] { new Point2(5, 1), new Point2(6, 1) }, stroke.hysteresisBlocks);
-            App.Grid.SelectIndex(new Vector2(5.3, 0.5));
-            Assert.Equal(edge, GeometryTests.Area(App.Instance(stroke).poly), 6);
+            App.Hold(Keys.ControlKey, true);
+            try
+            {
+                GridClick(6.5, 0.5, 5.3, 0.5);
+                Assert.Equal(new[] { new Point2(6, 1), new Point2(5, 1) }, stroke.hysteresisBlocks);
+                double marked = area();
+                // Clicks at the same point change no angle; the view follows each mark at once.
+                GridClick(5.3, 0.5);
+                Assert.Equal(new[] { new Point2(6, 1) }, stroke.hysteresisBlocks);
+                Assert.True(area() > marked * 1.01);
+                GridClick(5.3, 0.5);
+                Assert.Equal(marked, area(), 6);
+                shapeAt(i => new Vector2(5, i.Y));
 
-            GridClick(5.5, 0.5);
+                // On the half grid a cell's mirror lies across x = 0, so (0.3, 0.6) goes to the top edge.
+                GridClick(0.3, 0.6);
+                shapeAt(i => new Vector2(i.X, 1));
+            }
+            finally { App.Hold(Keys.ControlKey, false); }
             Panel.toggleHysteresisCheckBox.Checked = false;
-            Assert.Equal(new[] { new Point2(6, 1) }, stroke.hysteresisBlocks);
-            App.Grid.SelectIndex(new Vector2(5.3, 0.5));
-            Assert.True(GeometryTests.Area(App.Instance(stroke).poly) > edge * 1.01);
         }
 
         [Fact]
@@ -122,6 +139,20 @@ namespace Tests
             Panel.removeVisibilityPolygonCheckBox.Checked = true;
             GridClick(8, -2);
             Assert.Empty(stroke.visibilityConstraint.togglePolygons);
+
+            // A new selection ends the tool, takes its unfinished polygon back and shows its default.
+            Panel.defaultInvisibleRadioButton.Checked = true;
+            Panel.addVisibilityPolygonCheckBox.Checked = true;
+            GridClick(2, 2);
+            Stroke other = New(300, 0, "");
+            Assert.False(Panel.addVisibilityPolygonCheckBox.Checked);
+            Assert.Empty(stroke.visibilityConstraint.togglePolygons);
+            GridClick(4, 4);
+            Assert.Empty(other.visibilityConstraint.togglePolygons);
+            Assert.True(Panel.defaultVisibleRadioButton.Checked);
+            W.SelectedStrokes[0] = stroke;
+            W.UpdateSelectedStrokes();
+            Assert.True(Panel.defaultInvisibleRadioButton.Checked);
         }
 
         [Fact]
@@ -143,7 +174,19 @@ namespace Tests
             Panel.addUnderPolygonCheckBox.Checked = true;
             ClickPolygon();
             Assert.Equal(new[] { b, a }, orderAt(5)); // in both polygons: the default decides
-            Panel.overlapDefault3DRadioButton.Checked = true;
+
+            // Another pair ends the tool, takes its unfinished polygon back and shows its own default.
+            Panel.addOverPolygonCheckBox.Checked = true;
+            GridClick(2, 2);
+            New(200, 0, "");
+            W.SelectedStrokes.Add(a);
+            W.UpdateSelectedStrokes();
+            Assert.False(Panel.addOverPolygonCheckBox.Checked);
+            Assert.Single(Assert.Single(a.overlapConstraints.Concat(b.overlapConstraints)).overPolygons);
+            Assert.True(Panel.overlapDefault3DRadioButton.Checked);
+            W.SelectedStrokes[0] = b;
+            W.UpdateSelectedStrokes();
+            Assert.True(Panel.overlapDefaultUnderRadioButton.Checked);
         }
 
         [Fact]

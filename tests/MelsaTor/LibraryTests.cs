@@ -210,10 +210,11 @@ namespace Tests
         {
             public Item single = new Item();
             public List<Item> list = new List<Item> { new Item { value = 1 }, new Item { value = 2 } };
+            public Dictionary<string, Item> dictionary = new Dictionary<string, Item> { { "a", new Item { value = 3 } } };
         }
 
         [Fact]
-        public void BaseCloneableCopiesCloneableFieldsAndListItems()
+        public void BaseCloneableCopiesCloneableFieldsListItemsAndDictionaryValues()
         {
             var original = new Holder();
             Item[] items = original.list.ToArray();
@@ -223,6 +224,9 @@ namespace Tests
             Assert.Equal(items, original.list);
             Assert.Equal(new[] { 1, 2 }, copy.list.Select(i => i.value));
             Assert.All(copy.list, i => Assert.DoesNotContain(i, items));
+            Assert.NotSame(original.dictionary, copy.dictionary);
+            Assert.NotSame(original.dictionary["a"], copy.dictionary["a"]);
+            Assert.Equal(3, copy.dictionary["a"].value);
         }
 
         [Fact]
