@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows.Forms;
 using MelsaTor;
 
 namespace PhysicsTestbed
@@ -13,6 +14,22 @@ namespace PhysicsTestbed
 		public override void Initialize()
 		{
 			angleControl = Program.window.angleControlPanel.angleControl;
+		}
+
+		/// <summary>
+		/// The list a new polygon joins: the first selected stroke's toggle polygons.
+		/// </summary>
+		protected virtual List<Polygon> TargetPolygons()
+		{
+			return Program.window.SelectedStrokes[0].visibilityConstraint.togglePolygons;
+		}
+
+		/// <summary>
+		/// The button that turned this tool on; completing a polygon unchecks it.
+		/// </summary>
+		protected virtual CheckBox ToolCheckBox
+		{
+			get { return Program.window.angleControlPanel.addVisibilityPolygonCheckBox; }
 		}
 
 		/// <summary>
@@ -42,7 +59,7 @@ namespace PhysicsTestbed
 				currentContour.Closed = false;
 				// The polygon joins the first selected stroke at once, while still open, so it is
 				// drawn as it is built.
-				currentTarget = Program.window.SelectedStrokes[0].visibilityConstraint.togglePolygons;
+				currentTarget = TargetPolygons();
 				currentTarget.Add(currentPoly);
 			}
 			else
@@ -62,7 +79,7 @@ namespace PhysicsTestbed
 						currentPoly.Tesselate();
 						currentPoly = null;
 						currentContour = null;
-						Program.window.angleControlPanel.addVisibilityPolygonCheckBox.Checked = false;
+						ToolCheckBox.Checked = false;
 					}
 					else
 					{
