@@ -24,7 +24,7 @@ namespace MelsaTor {
         Type interfaze = field.FieldType.GetInterface("ICloneable", true);
         if(interfaze != null) {
           ICloneable clone = (ICloneable)field.GetValue(this);
-          mFields[i].SetValue(o, clone.Clone());
+          mFields[i].SetValue(o, clone == null ? null : clone.Clone());
         } else {
           mFields[i].SetValue(o, field.GetValue(this));
         }
@@ -32,7 +32,7 @@ namespace MelsaTor {
         Type enfz = field.FieldType.GetInterface("IEnumerable", true);
         // After the field is assigned, cloneable elements of list and dictionary fields in the
         // copy are replaced in place.
-        if(enfz != null) {
+        if(enfz != null && field.GetValue(this) != null) {
           IEnumerable cust = (IEnumerable)field.GetValue(this);
           Type islist = mFields[i].FieldType.GetInterface("IList", true);
           Type isdict = mFields[i].FieldType.GetInterface("IDictionary", true);
@@ -41,7 +41,7 @@ namespace MelsaTor {
             IList ls = (IList)mFields[i].GetValue(o);
             if(ls == cust) { ls = (IList)Activator.CreateInstance(ls.GetType(), cust); mFields[i].SetValue(o, ls); }
             foreach(object obj in cust) {
-              interfaze = obj.GetType().GetInterface("ICloneable", true);
+              interfaze = obj == null ? null : obj.GetType().GetInterface("ICloneable", true);
               if(interfaze != null) {
                 ICloneable clone = (ICloneable)obj;
                 // j walks the source in step with the copy's list, so both must hold the same item
@@ -55,7 +55,7 @@ namespace MelsaTor {
             if(dict == cust) { dict = (IDictionary)Activator.CreateInstance(dict.GetType(), cust); mFields[i].SetValue(o, dict); }
             j = 0;
             foreach(DictionaryEntry entry in (IDictionary)cust) {
-              interfaze = entry.Value.GetType().GetInterface("ICloneable", true);
+              interfaze = entry.Value == null ? null : entry.Value.GetType().GetInterface("ICloneable", true);
               if(interfaze != null) {
                 ICloneable clone = (ICloneable)entry.Value;
                 // Only values are cloned; keys are reused as they are.

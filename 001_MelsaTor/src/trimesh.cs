@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 namespace MelsaTor
@@ -560,7 +561,8 @@ namespace MelsaTor
                     // empty groups don't leave empty submeshes.
                     if (currentSubmesh == null || currentSubmesh.triangles.Count > 0)	//If the current group is not empty
                     {
-                        line.Dequeue();
+                        if (line.Count > 0)
+                            line.Dequeue();
                         currentSubmesh = mesh.CreateSubmesh();
                     }
                 }
@@ -591,9 +593,9 @@ namespace MelsaTor
                 else if (keyWord == "v")
                 {
                     Vector3f vertexPosition = Vector3f.ZERO;
-                    vertexPosition.X = (float)Convert.ToDouble(line.Dequeue());
-                    vertexPosition.Y = (float)Convert.ToDouble(line.Dequeue());
-                    vertexPosition.Z = (float)Convert.ToDouble(line.Dequeue());
+                    vertexPosition.X = (float)Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    vertexPosition.Y = (float)Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    vertexPosition.Z = (float)Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
 					vertexPosition *= scaling;
                     vertexPositions.Add(vertexPosition);
                     // A repeated position replaces this list. Vertices already made at that
@@ -603,16 +605,16 @@ namespace MelsaTor
                 else if (keyWord == "vn")
                 {
                     Vector3f normal = Vector3f.ZERO;
-                    normal.X = (float)Convert.ToDouble(line.Dequeue());
-                    normal.Y = (float)Convert.ToDouble(line.Dequeue());
-                    normal.Z = (float)Convert.ToDouble(line.Dequeue());
+                    normal.X = (float)Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    normal.Y = (float)Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    normal.Z = (float)Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
                     normals.Add(normal);
                 }
                 else if (keyWord == "vt")
                 {
                     Vector2f texCoord = Vector2f.ZERO;
-                    texCoord.X = (float)Convert.ToDouble(line.Dequeue());
-                    texCoord.Y = (float)Convert.ToDouble(line.Dequeue());
+                    texCoord.X = (float)Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    texCoord.Y = (float)Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
                     textureCoordinates.Add(texCoord);
                 }
                 else if (keyWord == "f")
@@ -718,42 +720,42 @@ namespace MelsaTor
                 else if (keyWord == "Ka")
                 {
                     MyColor newColor = new MyColor();
-                    newColor.R = Convert.ToDouble(line.Dequeue());
-                    newColor.G = Convert.ToDouble(line.Dequeue());
-                    newColor.B = Convert.ToDouble(line.Dequeue());
+                    newColor.R = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    newColor.G = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    newColor.B = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
                     newColor.A = 1.0f;
                     material.ambient = newColor;
                 }
                 else if (keyWord == "Kd")
                 {
                     MyColor newColor = new MyColor();
-                    newColor.R = Convert.ToDouble(line.Dequeue());
-                    newColor.G = Convert.ToDouble(line.Dequeue());
-                    newColor.B = Convert.ToDouble(line.Dequeue());
+                    newColor.R = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    newColor.G = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    newColor.B = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
                     newColor.A = 1.0f;
                     material.diffuse = newColor;
                 }
                 else if (keyWord == "Ks")
                 {
                     MyColor newColor = new MyColor();
-                    newColor.R = Convert.ToDouble(line.Dequeue());
-                    newColor.G = Convert.ToDouble(line.Dequeue());
-                    newColor.B = Convert.ToDouble(line.Dequeue());
+                    newColor.R = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    newColor.G = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    newColor.B = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
                     newColor.A = 1.0f;
                     material.specular = newColor;
                 }
                 else if (keyWord == "Ke")
                 {
                     MyColor newColor = new MyColor();
-                    newColor.R = Convert.ToDouble(line.Dequeue());
-                    newColor.G = Convert.ToDouble(line.Dequeue());
-                    newColor.B = Convert.ToDouble(line.Dequeue());
+                    newColor.R = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    newColor.G = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
+                    newColor.B = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
                     newColor.A = 1.0f;
                     material.emissive = newColor;
                 }
                 else if (keyWord == "Ns")
                 {
-                    material.shininess = Convert.ToDouble(line.Dequeue());
+                    material.shininess = Convert.ToDouble(line.Dequeue(), CultureInfo.InvariantCulture);
                     // Shininess is kept within 0..128, and an error is logged for each value out
                     // of range.
                     if(material.shininess > 128)

@@ -140,7 +140,7 @@ namespace PhysicsTestbed
                 if (curveIndex <= 0)
                 {
                     tempPhi = constraint.phiMax.X;
-                    tempTheta = startCurveLine.thetaA;
+                    tempTheta = endCurveLine.thetaA;
                 }
                 else if (curveIndex < constraint.curveString.Curves.Count - 1)
                 {

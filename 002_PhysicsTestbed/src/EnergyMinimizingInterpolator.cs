@@ -484,6 +484,8 @@ namespace PhysicsTestbed
                 return new StrokeAndWork { correspondence = new VertexCorrespondence(), work = double.MaxValue };
             }
 
+            Timing.StartTimer("Energy minimizing interpolation -- Total");
+
             VertexCorrespondence minCorrespondence = new VertexCorrespondence();
             double minimizingWork = 0;
 

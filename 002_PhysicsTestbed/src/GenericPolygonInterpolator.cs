@@ -123,6 +123,10 @@ namespace PhysicsTestbed
                         currentLengthB += nextdB;
                     }
                 }
+                // The last pass reached the finish on both sides and emitted it; that pair is
+                // dropped, so the finish is added once, and only when asked for.
+                if (lengthA > 0 || lengthB > 0)
+                    points.RemoveAt(points.Count - 1);
                 if (addLastVertex)
                 {
                     AddCorrespondence(finishIndexA, finishIndexB, contourA.vertices[finishIndexA].pos, contourB.vertices[finishIndexB].pos);
@@ -421,7 +425,8 @@ namespace PhysicsTestbed
                     PolygonWithHints.HintInfo nextHintA = mutualHintsA[(i + 1) % mutualHintsA.Count];
                     PolygonWithHints.HintInfo nextHintB = mutualHintsB[(i + 1) % mutualHintsA.Count];
 
-                    c.AddLinearCorrespondence(currentHintA.index, currentHintB.index, nextHintA.index, nextHintB.index, 1, dirB, false);
+                    // Only an open result ends on its last segment's finish hint.
+                    c.AddLinearCorrespondence(currentHintA.index, currentHintB.index, nextHintA.index, nextHintB.index, 1, dirB, i == limit - 1 && !(a.poly.contours[0].Closed && b.poly.contours[0].Closed));
                 }
             }
 

@@ -19,10 +19,10 @@ namespace PhysicsTestbed
                 splineCenters.Clear();
                 foreach (var p in value)
                 {
-                    // An infinite X stands for a center that has no value; it is stored as zero so
-                    // the dictionary holds only finite vectors.
+                    // An infinite X stands for a center that has no value; it is left out so the
+                    // dictionary holds only real, finite centers.
                     if (double.IsInfinity(p.b.X))
-                        splineCenters[p.a] = Vector2.ZERO;
+                        continue;
                     else
                         splineCenters[p.a] = p.b;
                 }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using MelsaTor;
 using PhysicsTestbed;
 using Xunit;
+using Orientation = MelsaTor.Orientation;
 
 namespace Tests
 {
@@ -54,6 +55,32 @@ namespace Tests
             Assert.False(App.Instance(stroke).primary);
             double width = App.Instance(stroke).poly.contours[0].FindBoundingBox().Side.X;
             Assert.InRange(width, 110, 190);
+
+            // The walk between two outlines pairs each point once: a closed one does not repeat
+            // its start, an open one its end.
+            foreach (bool closed in new[] { true, false })
+            {
+                var walk = new GenericPolygonInterpolator.PolygonVertexCorrespondence { a = Outline(100, closed), b = Outline(200, closed) };
+                walk.AddLinearCorrespondence(0, 0, closed ? 0 : 3, closed ? 0 : 3, 1, 1, !closed);
+                Assert.Equal(App.Square(150, 150, 150), walk.PolygonAtWeight(0.5).vertices.Select(v => v.pos));
+            }
+
+            // A center marked infinite has no value and adds no viewing line to the 3D position.
+            StrokeFrame frame = stroke.frames[0];
+            frame.serializedSplineCenter = new[] { new Pair<Orientation, Vector2>(Orientation.IDENTITY, new Vector2(10, 20)),
+                new Pair<Orientation, Vector2>(new Orientation(Matrix4x4.RotationMatrixY(Math.PI / 2)), new Vector2(double.PositiveInfinity, 0)) };
+            frame.Update3DPosition();
+            Assert.True(frame.goal3DPosition.Distance(new Vector3(10, 20, 0)) < 1e-9);
+        }
+
+        static PolygonWithHints Outline(double side, bool closed)
+        {
+            var outline = new PolygonWithHints { poly = new Polygon() };
+            Contour2 contour = outline.poly.CreateContour();
+            foreach (Vector2 p in App.Square(side, side, side))
+                contour.AddVertex(p);
+            contour.Closed = closed;
+            return outline;
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -40,6 +41,12 @@ namespace Tests
             string missing = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "no-such-mesh.obj");
             Assert.Null(TriMesh.LoadObj(missing, new Vector3f(1, 1, 1)));
             Assert.Contains(Logging.Messages.ToList(), m => m.Contains(missing));
+
+            // The file's dot decimals read the same where the culture writes a decimal comma.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.True(LoadCube().submeshes[0].material.diffuse == new MyColor(0.5, 0.5, 0.5, 1)); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]
@@ -211,6 +218,7 @@ namespace Tests
             public Item single = new Item();
             public List<Item> list = new List<Item> { new Item { value = 1 }, new Item { value = 2 } };
             public Dictionary<string, Item> dictionary = new Dictionary<string, Item> { { "a", new Item { value = 3 } } };
+            public List<Item> unset;
         }
 
         [Fact]
@@ -227,6 +235,14 @@ namespace Tests
             Assert.NotSame(original.dictionary, copy.dictionary);
             Assert.NotSame(original.dictionary["a"], copy.dictionary["a"]);
             Assert.Equal(3, copy.dictionary["a"].value);
+            Assert.Null(copy.unset);
+
+            // Null fields, list items and dictionary values are copied as null.
+            var gaps = new Holder { single = null, list = new List<Item> { null }, dictionary = new Dictionary<string, Item> { { "a", null } } };
+            var gapsCopy = (Holder)gaps.Clone();
+            Assert.Null(gapsCopy.single);
+            Assert.Equal(new Item[] { null }, gapsCopy.list);
+            Assert.Null(gapsCopy.dictionary["a"]);
         }
 
         [Fact]
