@@ -60,7 +60,9 @@ namespace Tests
             // its start, an open one its end.
             foreach (bool closed in new[] { true, false })
             {
-                var walk = new GenericPolygonInterpolator.PolygonVertexCorrespondence { a = Outline(100, closed), b = Outline(200, closed) };
+                var walk = new GenericPolygonInterpolator.PolygonVertexCorrespondence {
+                    a = new PolygonWithHints { poly = GeometryTests.Make(closed, 100, 100, 200, 100, 200, 200, 100, 200) },
+                    b = new PolygonWithHints { poly = GeometryTests.Make(closed, 200, 200, 400, 200, 400, 400, 200, 400) } };
                 walk.AddLinearCorrespondence(0, 0, closed ? 0 : 3, closed ? 0 : 3, 1, 1, !closed);
                 Assert.Equal(App.Square(150, 150, 150), walk.PolygonAtWeight(0.5).vertices.Select(v => v.pos));
             }
@@ -71,16 +73,6 @@ namespace Tests
                 new Pair<Orientation, Vector2>(new Orientation(Matrix4x4.RotationMatrixY(Math.PI / 2)), new Vector2(double.PositiveInfinity, 0)) };
             frame.Update3DPosition();
             Assert.True(frame.goal3DPosition.Distance(new Vector3(10, 20, 0)) < 1e-9);
-        }
-
-        static PolygonWithHints Outline(double side, bool closed)
-        {
-            var outline = new PolygonWithHints { poly = new Polygon() };
-            Contour2 contour = outline.poly.CreateContour();
-            foreach (Vector2 p in App.Square(side, side, side))
-                contour.AddVertex(p);
-            contour.Closed = closed;
-            return outline;
         }
 
         [Fact]

@@ -8,7 +8,7 @@ namespace Tests
 {
     public class GeometryTests
     {
-        static Polygon Make(bool closed, params double[] xy)
+        internal static Polygon Make(bool closed, params double[] xy)
         {
             Polygon p = new Polygon();
             Contour2 c = p.CreateContour();
