@@ -29,18 +29,18 @@ namespace MelsaTor {
           mFields[i].SetValue(o, field.GetValue(this));
         }
         //Enumerable fieldtypes
-        Type enfz = field.FieldType.GetInterface("IEnumerable", true);
+        Type enumerableInterface = field.FieldType.GetInterface("IEnumerable", true);
         // After the field is assigned, cloneable elements of list and dictionary fields in the
         // copy are replaced in place.
-        if(enfz != null && field.GetValue(this) != null) {
-          IEnumerable cust = (IEnumerable)field.GetValue(this);
+        if(enumerableInterface != null && field.GetValue(this) != null) {
+          IEnumerable sourceItems = (IEnumerable)field.GetValue(this);
           Type islist = mFields[i].FieldType.GetInterface("IList", true);
           Type isdict = mFields[i].FieldType.GetInterface("IDictionary", true);
           int j = 0;
           if(islist != null) {
             IList ls = (IList)mFields[i].GetValue(o);
-            if(ls == cust) { ls = (IList)Activator.CreateInstance(ls.GetType(), cust); mFields[i].SetValue(o, ls); }
-            foreach(object obj in cust) {
+            if(ls == sourceItems) { ls = (IList)Activator.CreateInstance(ls.GetType(), sourceItems); mFields[i].SetValue(o, ls); }
+            foreach(object obj in sourceItems) {
               interfaze = obj == null ? null : obj.GetType().GetInterface("ICloneable", true);
               if(interfaze != null) {
                 ICloneable clone = (ICloneable)obj;
@@ -52,9 +52,9 @@ namespace MelsaTor {
             }
           } else if(isdict != null) {
             IDictionary dict = (IDictionary)mFields[i].GetValue(o);
-            if(dict == cust) { dict = (IDictionary)Activator.CreateInstance(dict.GetType(), cust); mFields[i].SetValue(o, dict); }
+            if(dict == sourceItems) { dict = (IDictionary)Activator.CreateInstance(dict.GetType(), sourceItems); mFields[i].SetValue(o, dict); }
             j = 0;
-            foreach(DictionaryEntry entry in (IDictionary)cust) {
+            foreach(DictionaryEntry entry in (IDictionary)sourceItems) {
               interfaze = entry.Value == null ? null : entry.Value.GetType().GetInterface("ICloneable", true);
               if(interfaze != null) {
                 ICloneable clone = (ICloneable)entry.Value;

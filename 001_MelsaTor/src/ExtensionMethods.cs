@@ -44,8 +44,7 @@ namespace MelsaTor {
     /// </summary>
     public static TValue TryGet<TKey, TValue>(this Dictionary<TKey, TValue> dict, TKey key) {
       TValue ret;
-      bool res = dict.TryGetValue(key, out ret);
-      if(res) return ret;
+      if(dict.TryGetValue(key, out ret)) return ret;
       return default(TValue);
     }
 
@@ -76,7 +75,7 @@ namespace MelsaTor {
       // Floor division wraps offsets of any size in both directions. For example, Count 5, index
       // 1, offset -7 gives -6; floor(-6/5) = -2, and -6+10 = 4. If obj is absent, IndexOf gives -1
       // and counting starts from there.
-      baseOffset -= (int)Math.Floor((double)baseOffset / (double)(l.Count)) * l.Count;
+      baseOffset -= (int)Math.Floor((double)baseOffset / l.Count) * l.Count;
       return l[baseOffset];
     }
 
@@ -170,7 +169,7 @@ namespace MelsaTor {
         cnt++;
       }
       // The count is the divisor, so the sequence needs at least one item.
-      total /= (float)cnt;
+      total /= cnt;
       return total;
     }
 
@@ -181,7 +180,7 @@ namespace MelsaTor {
         total += yielder(item);
         cnt++;
       }
-      total /= (float)cnt;
+      total /= cnt;
       return total;
     }
 
@@ -192,7 +191,7 @@ namespace MelsaTor {
         total += yielder(item);
         cnt++;
       }
-      total /= (double)cnt;
+      total /= cnt;
       return total;
     }
 
@@ -203,7 +202,7 @@ namespace MelsaTor {
         total += yielder(item);
         cnt++;
       }
-      total /= (double)cnt;
+      total /= cnt;
       return total;
     }
 

@@ -45,17 +45,15 @@ namespace MelsaTor {
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public bool PointLiesOnPlane(Vector3 point) {
-      Vector3 ProjectedOrigin = Origin;
       // Short-circuits points at Origin, where toP would be too short to normalise.
-      if(ProjectedOrigin.Distance(point) < 0.00001) return true;
+      if(Origin.Distance(point) < 0.00001) return true;
       Vector3 toP = point - Origin;
       // Angular test: the cosine of toP against n must be near 0.
       return Math.Abs(toP.NormalizedCopy().Dot(n)) < 0.00001;
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public bool PointLiesOnPlane2(Vector3 point) {
-      Vector3 ProjectedOrigin = Origin;
-      if(ProjectedOrigin.Distance(point) < 0.001) return true;
+      if(Origin.Distance(point) < 0.001) return true;
       Vector3 toP = point - Origin;
       return Math.Abs(toP.NormalizedCopy().Dot(n)) < 0.001;
     }

@@ -48,16 +48,14 @@ namespace MelsaTor {
     }
 
     public bool PointLiesOnPlane(Vector3f point) {
-      Vector3f ProjectedOrigin = Origin;
       // Returns early because a near-zero vector cannot be meaningfully normalised.
-      if(ProjectedOrigin.Distance(point) < 0.00001) return true;
+      if(Origin.Distance(point) < 0.00001) return true;
       Vector3f toP = point - Origin;
       // Tests the cosine between toP and n, so the tolerance is an angle, not a distance.
       return Math.Abs(toP.NormalizedCopy().Dot(n)) < 0.00001;
     }
     public bool PointLiesOnPlane2(Vector3f point) {
-      Vector3f ProjectedOrigin = Origin;
-      if(ProjectedOrigin.Distance(point) < 0.001) return true;
+      if(Origin.Distance(point) < 0.001) return true;
       Vector3f toP = point - Origin;
       return Math.Abs(toP.NormalizedCopy().Dot(n)) < 0.001;
     }

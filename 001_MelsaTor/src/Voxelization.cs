@@ -200,13 +200,11 @@ namespace MelsaTor
                         {
                             for (int it3 = xyzStart.z; it3 <= xyzEnd.z; it3++)
                             {
-                                Voxel box_it = volume.lattice[it, it2, it3];
+                                Voxel voxel = volume.lattice[it, it2, it3];
 
-                                bool intersects = face.IntersectsBox(box_it.BoundingBox);
-
-                                if (intersects)
+                                if (face.IntersectsBox(voxel.BoundingBox))
                                 {
-                                    box_it.intersectingTriangles.Add(face);
+                                    voxel.intersectingTriangles.Add(face);
                                 }
 
                             }
@@ -312,14 +310,12 @@ namespace MelsaTor
                         {
                             for (int it3 = xyzStart.z; it3 <= xyzEnd.z; it3++)
                             {
-                                Voxel box_it = volume.lattice[it, it2, it3];
+                                Voxel voxel = volume.lattice[it, it2, it3];
 
-                                bool intersects = face.IntersectsBox(box_it.BoundingBox);
-
-                                if (intersects)
+                                if (face.IntersectsBox(voxel.BoundingBox))
                                 {
-                                    box_it.intersectingTriangles.Add(face);
-                                    curTriangleVoxels.Add(box_it);
+                                    voxel.intersectingTriangles.Add(face);
+                                    curTriangleVoxels.Add(voxel);
                                 }
 
                             }
@@ -449,31 +445,31 @@ namespace MelsaTor
             if(lattice[x, y, z] != null)
                 return false;
 
-            Queue<Point3> daQueue = new Queue<Point3>();
-            daQueue.Enqueue(new Point3(x, y, z));
+            Queue<Point3> queue = new Queue<Point3>();
+            queue.Enqueue(new Point3(x, y, z));
             // Marking before enqueuing means each cell is queued at most once.
             lattice[x, y, z] = FilledVoxel;
 
             bool reachedBoundary = false;
 
-            while(daQueue.Count > 0)
+            while(queue.Count > 0)
             {
-                Point3 next = daQueue.Dequeue();
+                Point3 next = queue.Dequeue();
                 for(int dir = 0; dir < 3; dir++)
                 {
                     for (int delta = -1; delta <= 1; delta += 2)
                     {
-                        Point3 adjecent = Point3.ZERO;
-                        adjecent[dir] = delta;
+                        Point3 offset = Point3.ZERO;
+                        offset[dir] = delta;
 
-                        Point3 sum = next + adjecent;
-                        if (InBounds(sum))
+                        Point3 neighbour = next + offset;
+                        if (InBounds(neighbour))
                         {
                             //If we can color it, add it to the queue of stuff to process
-                            if (lattice[sum.x, sum.y, sum.z] == null)
+                            if (lattice[neighbour.x, neighbour.y, neighbour.z] == null)
                             {
-                                lattice[sum.x, sum.y, sum.z] = FilledVoxel;
-                                daQueue.Enqueue(sum);
+                                lattice[neighbour.x, neighbour.y, neighbour.z] = FilledVoxel;
+                                queue.Enqueue(neighbour);
                             }
                         }
                         else

@@ -293,10 +293,10 @@ namespace MelsaTor
 			{
 				get
 				{
-					Vector3f faceA = v[1].p - v[0].p;
+					Vector3f sideA = v[1].p - v[0].p;
 					// The normal follows winding order (v0,v1,v2) by the right-hand rule. Swapping
 					// two vertices flips it.
-					return faceA.CrossProduct(v[2].p - v[0].p).NormalizedCopy();
+					return sideA.CrossProduct(v[2].p - v[0].p).NormalizedCopy();
 				}
 			}
 
@@ -624,8 +624,7 @@ namespace MelsaTor
                     Triangle triangle = currentSubmesh.CreateTriangle();
                     for (int i = 0; i < 3; ++i)
                     {
-                        string tokens = line.Dequeue();
-                        string[] indices = tokens.Split(new char[] { '/' });
+                        string[] indices = line.Dequeue().Split(new char[] { '/' });
                         int vertexIndex = Convert.ToInt32(indices[0]);
                         int textureCoordsIndex = Convert.ToInt32(indices[1]);
                         int normalIndex = Convert.ToInt32(indices[2]);
@@ -666,9 +665,9 @@ namespace MelsaTor
             }
 
             //We do this because the raytracer from HW1 used the non-reversed triangle ordering
-            foreach (Submesh mx in mesh.submeshes)
+            foreach (Submesh submesh in mesh.submeshes)
             {
-                foreach (Triangle t in mx.triangles)
+                foreach (Triangle t in submesh.triangles)
                 {
                     Vector3f sideA = t.v[2].p - t.v[0].p;
                     // Reverses any triangle whose (v0,v2,v1) cross product points along v0's
@@ -877,8 +876,7 @@ namespace MelsaTor
 					// consistent direction around the cut. Without the swap, the loops could not
 					// be followed.
 					normal = normal.CrossProduct(mostRecentlyGeneratedNodes[1].data.pos - mostRecentlyGeneratedNodes[0].data.pos);
-					float dotted = normal.Dot(offsetVec);
-					if(dotted < 0)
+					if(normal.Dot(offsetVec) < 0)
 					{
 						var tmp = mostRecentlyGeneratedNodesArr[0];
 						mostRecentlyGeneratedNodesArr[0] = mostRecentlyGeneratedNodesArr[1];
@@ -1093,19 +1091,19 @@ namespace MelsaTor
 			}
 			while(true);
 			var usableLoops = new List<Graph<FractureCappingNodeData>>();
-			foreach(var g2 in loops)
+			foreach(var loop in loops)
 			{
-				bool allCausesNodes = true;
+				bool allCornerNodes = true;
 				bool skipIt = false;
-				foreach(var node in g2.nodes)
+				foreach(var node in loop.nodes)
 				{
 					if(node.data.genType != FractureCappingNodeData.GenType.CORNER)
 					{
-						allCausesNodes = false;
+						allCornerNodes = false;
 						break;
 					}
 				}
-				if (allCausesNodes)
+				if (allCornerNodes)
 				{
 					// A loop made only of corners is kept only if at least one corner is inside
 					// the mesh.
@@ -1115,7 +1113,7 @@ namespace MelsaTor
 				{				
 					currentLoop++;
 					var usableLoop = new Graph<FractureCappingNodeData>();
-					var root = g2.nodes.First();
+					var root = loop.nodes.First();
 					// Nodes within 0.001 of the previous node are dropped so near-zero edges
 					// produce no slivers. Each node is added as the successor, so the first node
 					// added is root's next.
@@ -1138,30 +1136,30 @@ namespace MelsaTor
 				// Fewer than 3 nodes cannot form a triangle.
 				if (usableLoop.nodes.Count < 3)
 					continue;
-				var newEdges = new List<Vertex>();
-				var newEdgesPos = new List<Vertex>();
+				var newVertsNeg = new List<Vertex>();
+				var newVertsPos = new List<Vertex>();
 				foreach(var node in usableLoop.nodes)
 				{
 					//Polygon the facet
 					Vertex v = CreateVertex();
 					v.p = node.data.pos;
 					v.n = -offsetVec; // Treat this exactly like the opposite edge with a backwards normal
-					newEdges.Add(v);
+					newVertsNeg.Add(v);
 					v = CreateVertex();
 					v.p = node.data.pos;
 					v.n = offsetVec;
-					newEdgesPos.Add(v);
+					newVertsPos.Add(v);
 
 				}
-				Vertex globalVertNeg = newEdges[0];
-				Vertex globalVertPos = newEdgesPos[0];
+				Vertex globalVertNeg = newVertsNeg[0];
+				Vertex globalVertPos = newVertsPos[0];
 				for (int i = 1; i < usableLoop.nodes.Count - 1; i++)
 				{
 					// Negative-normal side first (so we don't need to flip everything around)
-					Vertex v1 = newEdges[i];
-					Vertex v2 = newEdges[i + 1];
-					Vertex v1Pos = newEdgesPos[i];
-					Vertex v2Pos = newEdgesPos[i + 1];
+					Vertex v1 = newVertsNeg[i];
+					Vertex v2 = newVertsNeg[i + 1];
+					Vertex v1Pos = newVertsPos[i];
+					Vertex v2Pos = newVertsPos[i + 1];
 
 					// Generate a new capping triangle
 					Triangle t = cappingPolygonsSubmesh.CreateTriangle(globalVertNeg, v1, v2);
