@@ -271,14 +271,14 @@ namespace PhysicsTestbed
 
 
             // Figure out total angle to rotate.
-            bool oob2 = GeometryFuncs.TriangleContainsPoint(U, V, W, Vector2.ZERO);
+            bool originInControlTriangle = GeometryFuncs.TriangleContainsPoint(U, V, W, Vector2.ZERO);
             double radicand = gamma * gamma - alpha * mu;
             double angBetweenTotal = GeometryFuncs.AngleBetweenVectors(U.NormalizedCopy(), W.NormalizedCopy());
             double angBetween;
             // If the origin lies inside the control triangle and the discriminant is negative, the
             // curve swings round the far side of the origin. The angle swept is then taken as 2π
             // minus the direct angle between U and W.
-            if (oob2 && radicand < 0)
+            if (originInControlTriangle && radicand < 0)
             {
                 angBetween = Math.PI * 2 - angBetweenTotal;
             }
@@ -301,7 +301,7 @@ namespace PhysicsTestbed
                     // skipped.
                     if (e.Length() > 1e-3)
                     {
-                        double angf1 = GeometryFuncs.AngleBetweenVectors(e, U); ;
+                        double angf1 = GeometryFuncs.AngleBetweenVectors(e, U);
                         double angf2 = GeometryFuncs.AngleBetweenVectors(e, W);
                         k += Math.Min(angf1, angf2);
 
@@ -445,7 +445,7 @@ namespace PhysicsTestbed
 
                     if (a.vertices.Count > 1)
                     {
-                        whereOnB = (double)idx / (double)(a.vertices.Count - 1);
+                        whereOnB = (double)idx / (a.vertices.Count - 1);
                     }
 
                     double ind = whereOnB * (b.vertices.Count - 1);
@@ -461,7 +461,7 @@ namespace PhysicsTestbed
                     double whereOnA = 0;
                     if (b.vertices.Count > 1)
                     {
-                        whereOnA = (double)idx / (double)(b.vertices.Count - 1);
+                        whereOnA = (double)idx / (b.vertices.Count - 1);
                     }
                     double ind = whereOnA * (a.vertices.Count - 1);
                     int corInd = (int)Math.Round(ind);
@@ -498,7 +498,7 @@ namespace PhysicsTestbed
 
                     if (a.vertices.Count > 1)
                     {
-                        whereOnB = (double)idx / (double)(a.vertices.Count - 1);
+                        whereOnB = (double)idx / (a.vertices.Count - 1);
                     }
 
                     // The tiny offset pushes exact .5 values upward. Math.Round rounds halves to
@@ -524,7 +524,7 @@ namespace PhysicsTestbed
                     double whereOnA = 0;
                     if (b.vertices.Count > 1)
                     {
-                        whereOnA = (double)idx / (double)(b.vertices.Count - 1);
+                        whereOnA = (double)idx / (b.vertices.Count - 1);
                     }
                     double ind = whereOnA * (a.vertices.Count - 1) + 0.00001;
                     int corInd = (int)Math.Round(ind);
@@ -609,7 +609,7 @@ namespace PhysicsTestbed
             Contour2 B = b.GenerateShiftedContour(ind1B);
 
             // Now that rotations are aligned, it should work pretty well to simply put corresponding vertices together.
-            VertexCorrespondence corr = new VertexCorrespondence(); ;
+            VertexCorrespondence corr = new VertexCorrespondence();
             if (a.vertices.Count >= b.vertices.Count)
             {
                 for (int i = 0; i < a.vertices.Count; ++i)
@@ -618,7 +618,7 @@ namespace PhysicsTestbed
 
                     if (a.vertices.Count > 1)
                     {
-                        whereOnB = (double)i / (double)(a.vertices.Count - 1);
+                        whereOnB = (double)i / (a.vertices.Count - 1);
                     }
 
                     double ind = whereOnB * (b.vertices.Count - 1);
@@ -637,7 +637,7 @@ namespace PhysicsTestbed
 
                     if (b.vertices.Count > 1)
                     {
-                        whereOnA = (double)i / (double)(b.vertices.Count - 1);
+                        whereOnA = (double)i / (b.vertices.Count - 1);
                     }
 
                     double ind = whereOnA * (a.vertices.Count - 1);
@@ -675,16 +675,16 @@ namespace PhysicsTestbed
             while (!searching)
             {
                 int arrayLen = max - min;
-                double perturbIters = (double)arrayLen / (double)aDiv;
+                double perturbIters = (double)arrayLen / aDiv;
 
                 if (perturbIters < 1)
                 {
                     perturbIters = 1;
                 }
 
-                double curArrayIndex = (double)min + perturbIters / 2.0;
+                double curArrayIndex = min + perturbIters / 2.0;
 
-                while (curArrayIndex <= (double)max)
+                while (curArrayIndex <= max)
                 {
                     int ind = (int)Math.Round(curArrayIndex);
                     if (!hits.Contains(ind))
@@ -713,8 +713,8 @@ namespace PhysicsTestbed
                 }
                 else
                 {
-                    min = (int)Math.Floor((double)bestIndex - perturbIters / 2.0);
-                    max = (int)Math.Ceiling((double)bestIndex + perturbIters / 2.0);
+                    min = (int)Math.Floor(bestIndex - perturbIters / 2.0);
+                    max = (int)Math.Ceiling(bestIndex + perturbIters / 2.0);
 
                     if (min < 0)
                     {
@@ -910,16 +910,16 @@ namespace PhysicsTestbed
             }
 
             
-            var polyqq = q.DoInterpolation(1.0);
-            var polyrr = r.DoInterpolation(0.0);
+            var polyBViaQ = q.DoInterpolation(1.0);
+            var polyBViaR = r.DoInterpolation(0.0);
 
-            // Sanity check; not sure how the "polyqq" above ends up reversed, but it is reversed.
+            // Sanity check; not sure how the "polyBViaQ" above ends up reversed, but it is reversed.
             // This does NOT damage the lines.
-            if (polyqq.contours[0].Clockwise != polyB.contours[0].Clockwise) {
+            if (polyBViaQ.contours[0].Clockwise != polyB.contours[0].Clockwise) {
                 q.Reverse();
             }
             
-            if (polyrr.contours[0].Clockwise != polyB.contours[0].Clockwise)
+            if (polyBViaR.contours[0].Clockwise != polyB.contours[0].Clockwise)
             {
                 r.Reverse();
             }
@@ -928,12 +928,9 @@ namespace PhysicsTestbed
             VertexCorrespondence3 ret = new VertexCorrespondence3();
             foreach(Vertex2 v in polyB.vertices)
             {
-                var interpToB = q.points;
-                var interpToC = r.points;
-
                 // Locate the corresponding points to vertex v in the other interpolation sets (pointsToB and pointsToC), and store them in a list.
-                List<Vector2> interpsToB = interpToB.Where(p => p.b == v.pos).Select(p => p.a).ToUniqueList();
-                List<Vector2> interpsToC = interpToC.Where(p => p.a == v.pos).Select(p => p.b).ToUniqueList();
+                List<Vector2> interpsToB = q.points.Where(p => p.b == v.pos).Select(p => p.a).ToUniqueList();
+                List<Vector2> interpsToC = r.points.Where(p => p.a == v.pos).Select(p => p.b).ToUniqueList();
                 
                 // Rule: whichever list has more, that's what I'll follow in finding the corresponding points to A and C. (Use linear map)
                 if (interpsToB.Count >= interpsToC.Count)
@@ -943,7 +940,7 @@ namespace PhysicsTestbed
                         double whichIndexInC = 0;
                         if (interpsToB.Count > 1)
                         {
-                            whichIndexInC = (double)i / (double)(interpsToB.Count - 1);
+                            whichIndexInC = (double)i / (interpsToB.Count - 1);
                         }
 
                         double ind = whichIndexInC * (interpsToC.Count - 1);
@@ -962,7 +959,7 @@ namespace PhysicsTestbed
                         double whichIndexInB = 0;
                         if (interpsToC.Count > 1)
                         {
-                            whichIndexInB = (double)i / (double)(interpsToC.Count - 1);
+                            whichIndexInB = (double)i / (interpsToC.Count - 1);
                         }
 
                         double ind = whichIndexInB * (interpsToB.Count - 1);
@@ -997,8 +994,7 @@ namespace PhysicsTestbed
             Polygon ret = corr.DoInterpolation(interp);
 
             if (depthSensitive) {
-                double ind = interp;
-                double theta = ind * Math.PI / 2;
+                double theta = interp * Math.PI / 2;
                 for(int i = 0; i < corr.points.Count; ++i)
                 {
                     var pt = corr.points[i];
@@ -1007,8 +1003,8 @@ namespace PhysicsTestbed
                     double originalField = pt.a.X;
                     double otherField = pt.b.X;
                     double angleAround = Math.PI - theta;
-                    double permm = Math.Atan(-otherField/originalField * Math.Tan(angleAround));
-                    var unitCircleFun = new Vector2(originalField * Math.Cos(permm), otherField * Math.Sin(permm));
+                    double ellipseAngle = Math.Atan(-otherField/originalField * Math.Tan(angleAround));
+                    var unitCircleFun = new Vector2(originalField * Math.Cos(ellipseAngle), otherField * Math.Sin(ellipseAngle));
                     
                     if (angleAround > Math.PI/2 && angleAround <= 3*Math.PI/2) {
                         unitCircleFun.X = -unitCircleFun.X;
@@ -1016,8 +1012,8 @@ namespace PhysicsTestbed
                     }
 
                     Angle placeToGo = new Angle(-theta);
-                    var torr = placeToGo.RotateVector(unitCircleFun);
-                    ret.contours[0].vertices[i].pos.X = torr.X;
+                    var rotated = placeToGo.RotateVector(unitCircleFun);
+                    ret.contours[0].vertices[i].pos.X = rotated.X;
                 }
             }
 

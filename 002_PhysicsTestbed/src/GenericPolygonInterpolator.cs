@@ -164,22 +164,22 @@ namespace PhysicsTestbed
             Vector2 dc = c0 - b0;
             Vector2 dd = c1 - b1;
 
-            double aaa = dc.Dot(da);
-            double aab = (dd.Dot(da) + dc.Dot(db)) / 2;
-            double abb = dd.Dot(db);
-            double aba = dc.CrossProduct(da);
-            double abab = (dd.CrossProduct(da) + dc.CrossProduct(db)) / 2;
-            double abbb = dd.CrossProduct(db);
+            double dot0 = dc.Dot(da);
+            double dotMid = (dd.Dot(da) + dc.Dot(db)) / 2;
+            double dot1 = dd.Dot(db);
+            double cross0 = dc.CrossProduct(da);
+            double crossMid = (dd.CrossProduct(da) + dc.CrossProduct(db)) / 2;
+            double cross1 = dd.CrossProduct(db);
 
-            List<double> roots = Tools.RealQuadraticRoots(aba - 2 * abab + abbb, -2 * aba + 2 * abab, aba);
+            List<double> roots = Tools.RealQuadraticRoots(cross0 - 2 * crossMid + cross1, -2 * cross0 + 2 * crossMid, cross0);
             bool goesZero = false;
             foreach (double root in roots)
             {
-                double r = (double)root;
+                double r = root;
                 if (r > 0.0 && r < 1.0)
                 {
-                    double rDistSquared = aaa * System.Math.Pow(1 - r, 2) + aab * 2 * r * (1 - r) + abb * System.Math.Pow(r, 2);
-                    if (rDistSquared > 0)
+                    double dotAtRoot = dot0 * System.Math.Pow(1 - r, 2) + dotMid * 2 * r * (1 - r) + dot1 * System.Math.Pow(r, 2);
+                    if (dotAtRoot > 0)
                     {
                         goesZero = true;
                         break;
@@ -464,10 +464,10 @@ namespace PhysicsTestbed
                 }
             });
 
-            bool magic = true;
+            bool resampleResult = true;
             int targetNumVertices = Math.Max(a.poly.NumVertices, b.poly.NumVertices);
 
-            if (magic)
+            if (resampleResult)
             {
                 // Resampling after the hint transfer changes the vertex count, so it could move
                 // the hint indices away from their vertices.
@@ -490,15 +490,15 @@ namespace PhysicsTestbed
             if (polygons.All(p => !p.contours[0].Closed))
             {
                 polygons[0].contours[0].ResampleAccurate(targetNumVertices);
-                Vector2 avg = (polygons[0].vertices.GetLast().pos - polygons[0].vertices[0].pos);
+                Vector2 ends0 = (polygons[0].vertices.GetLast().pos - polygons[0].vertices[0].pos);
                 for (int i = 1; i < polygons.Count; i++)
                 {
                     polygons[i].contours[0].ResampleAccurate(targetNumVertices);
                     // Fix orientations
-                    Vector2 avgI = (polygons[i].vertices.GetLast().pos - polygons[i].vertices[0].pos);
+                    Vector2 endsI = (polygons[i].vertices.GetLast().pos - polygons[i].vertices[0].pos);
                     // Reverses an open outline whose start-to-end vector lies closer to the
                     // negated reference, so the first vertices line up.
-                    if (avgI.Distance(avg) > (-avgI).Distance(avg))
+                    if (endsI.Distance(ends0) > (-endsI).Distance(ends0))
                     {
                         polygons[i].Reverse();
                     }
