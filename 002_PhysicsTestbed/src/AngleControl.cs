@@ -80,8 +80,7 @@ namespace PhysicsTestbed
 				// Each rendered index gets an equal share of the control. The +1 is there because
 				// both ends are drawn. For example, indices 0..39 give 40 columns, so a 400 px
 				// wide control gives 10 px per column.
-				Vector2 result = aSize / new Vector2(RenderGridMax.X - RenderGridMin.X+1, RenderGridMax.Y - RenderGridMin.Y+1);;
-				return result;
+				return aSize / new Vector2(RenderGridMax.X - RenderGridMin.X+1, RenderGridMax.Y - RenderGridMin.Y+1);
 			}
 		}
 		public Vector2 ScreenOrigin
@@ -258,10 +257,7 @@ namespace PhysicsTestbed
 			if(overPart.ID < underPart.ID)
 				Tools.Swap(ref underPart, ref overPart);
 			
-			OverlapConstraint result = null;
-			result = underPart.overlapConstraints.FirstOrDefault(oc => oc.overPart == overPart);
-			
-			return result;
+			return underPart.overlapConstraints.FirstOrDefault(oc => oc.overPart == overPart);
 		}
 		
 		public OverlapConstraint GetOrGenerateOverlapConstraint()
@@ -424,9 +420,9 @@ namespace PhysicsTestbed
 					
 					foreach(MelsaTor.Polygon cp in vc.togglePolygons)
 					{
-						foreach(Edge2 cp2 in cp.edges)
+						foreach(Edge2 edge in cp.edges)
 						{
-							e.Graphics.DrawLine(Pens.Black, (cp2.a.pos * Spacing).DrawingPoint, (cp2.b.pos * Spacing).DrawingPoint);
+							e.Graphics.DrawLine(Pens.Black, (edge.a.pos * Spacing).DrawingPoint, (edge.b.pos * Spacing).DrawingPoint);
 						}
 						
 						double cpVertexWidth = Math.Round(Math.Min(Spacing.X, Spacing.Y) * 0.5 * 0.5) * 2;
@@ -443,10 +439,10 @@ namespace PhysicsTestbed
 							cpPen = Pens.Green;
 							cpBrush = Brushes.LightGreen;
 						}
-						foreach(Vertex2 cp3 in cp.vertices)
+						foreach(Vertex2 vertex in cp.vertices)
 						{
-							e.Graphics.FillRectangle(cpBrush, new Rectangle((cp3.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2( cpVertexWidth, cpVertexWidth).Size));
-							e.Graphics.DrawRectangle(cpPen, new Rectangle((cp3.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2(cpVertexWidth, cpVertexWidth).Size));
+							e.Graphics.FillRectangle(cpBrush, new Rectangle((vertex.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2( cpVertexWidth, cpVertexWidth).Size));
+							e.Graphics.DrawRectangle(cpPen, new Rectangle((vertex.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2(cpVertexWidth, cpVertexWidth).Size));
 						}
 					}
 					
@@ -516,37 +512,37 @@ namespace PhysicsTestbed
 						{
 							foreach(MelsaTor.Polygon cp in oc.overPolygons)
 							{
-								foreach(Edge2 cp2 in cp.edges)
+								foreach(Edge2 edge in cp.edges)
 								{
-									e.Graphics.DrawLine(Pens.Black, (cp2.a.pos * Spacing).DrawingPoint, (cp2.b.pos * Spacing).DrawingPoint);
+									e.Graphics.DrawLine(Pens.Black, (edge.a.pos * Spacing).DrawingPoint, (edge.b.pos * Spacing).DrawingPoint);
 								}
 								
 								double cpVertexWidth = Math.Round(Math.Min(Spacing.X, Spacing.Y) * 0.5 * 0.5) * 2;
 								
 								Pen cpPen = Pens.Green;
 								Brush cpBrush = Brushes.LightGreen;
-								foreach(Vertex2 cp3 in cp.vertices)
+								foreach(Vertex2 vertex in cp.vertices)
 								{
-									e.Graphics.FillRectangle(cpBrush, new Rectangle((cp3.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2( cpVertexWidth, cpVertexWidth).Size));
-									e.Graphics.DrawRectangle(cpPen, new Rectangle((cp3.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2(cpVertexWidth, cpVertexWidth).Size));
+									e.Graphics.FillRectangle(cpBrush, new Rectangle((vertex.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2( cpVertexWidth, cpVertexWidth).Size));
+									e.Graphics.DrawRectangle(cpPen, new Rectangle((vertex.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2(cpVertexWidth, cpVertexWidth).Size));
 								}
 							}
 							
 							foreach(MelsaTor.Polygon cp in oc.underPolygons)
 							{
-								foreach(Edge2 cp2 in cp.edges)
+								foreach(Edge2 edge in cp.edges)
 								{
-									e.Graphics.DrawLine(Pens.Black, (cp2.a.pos * Spacing).DrawingPoint, (cp2.b.pos * Spacing).DrawingPoint);
+									e.Graphics.DrawLine(Pens.Black, (edge.a.pos * Spacing).DrawingPoint, (edge.b.pos * Spacing).DrawingPoint);
 								}
 								
 								double cpVertexWidth = Math.Round(Math.Min(Spacing.X, Spacing.Y) * 0.5 * 0.5) * 2;
 								
 								Pen cpPen = Pens.Red;
 								Brush cpBrush = Brushes.Salmon;
-								foreach(Vertex2 cp3 in cp.vertices)
+								foreach(Vertex2 vertex in cp.vertices)
 								{
-									e.Graphics.FillRectangle(cpBrush, new Rectangle((cp3.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2( cpVertexWidth, cpVertexWidth).Size));
-									e.Graphics.DrawRectangle(cpPen, new Rectangle((cp3.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2(cpVertexWidth, cpVertexWidth).Size));
+									e.Graphics.FillRectangle(cpBrush, new Rectangle((vertex.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2( cpVertexWidth, cpVertexWidth).Size));
+									e.Graphics.DrawRectangle(cpPen, new Rectangle((vertex.pos * Spacing - new Vector2(cpVertexWidth / 2, cpVertexWidth / 2)).DrawingPoint, new Vector2(cpVertexWidth, cpVertexWidth).Size));
 								}
 							}
 						}

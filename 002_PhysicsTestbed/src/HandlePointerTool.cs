@@ -8,7 +8,7 @@ namespace PhysicsTestbed
     {
         public const double SELECT_DISTANCE = 10;
         public const double HANDLE_SELECT_DISTANCE = 10;
-        public Vector2 mouseDownWorldPos = Vector2.ZERO;
+        public Vector2 lastMouseWorldPos = Vector2.ZERO;
 
         Mode mode;
         HandleInstance grabbedHandle;
@@ -32,14 +32,12 @@ namespace PhysicsTestbed
                 return;
 
             input.MouseOwner = this;
-            mouseDownWorldPos = input.MouseWorldPos;
+            lastMouseWorldPos = input.MouseWorldPos;
             // A press grabs nothing until the second pick below says so.
             mode = Mode.Selected;
 
-            StrokeInstance selected = null;
-
             // First pick is among all strokes, within 10 screen pixels converted to world units.
-            selected = Program.window.StrokeInstances.ArgMinCutoff(
+            StrokeInstance selected = Program.window.StrokeInstances.ArgMinCutoff(
                 s => s.renderedPolygon.Distance(input.MouseWorldPos), SELECT_DISTANCE / input.Zoom);
 
             // Clicking empty space clears the whole selection.
@@ -120,14 +118,14 @@ namespace PhysicsTestbed
                             // the same delta so they stay consistent without regenerating the
                             // polygon.
                             foreach (Spline.Handle h in spline.handles)
-                                h.position += input.MouseWorldPos - mouseDownWorldPos;
+                                h.position += input.MouseWorldPos - lastMouseWorldPos;
 
                             foreach (Vertex2 v in spline.SmoothPolygon.vertices)
-                                v.pos += input.MouseWorldPos - mouseDownWorldPos;
+                                v.pos += input.MouseWorldPos - lastMouseWorldPos;
 
                             foreach (Polygon p in spline.SmoothPolygon.tesselatedTriangles)
                                 foreach (Vertex2 v in p.vertices)
-                                    v.pos += input.MouseWorldPos - mouseDownWorldPos;
+                                    v.pos += input.MouseWorldPos - lastMouseWorldPos;
 
                             selectedStroke.ReceiveSpline(spline, Program.CurrentFrame, Program.CurrentOrientation);
                         }
@@ -139,7 +137,7 @@ namespace PhysicsTestbed
                 {
                     // Only the grabbed handle moves; the polygon is regenerated because its shape
                     // changes.
-                    grabbedHandle.handle.position += input.MouseWorldPos - mouseDownWorldPos;
+                    grabbedHandle.handle.position += input.MouseWorldPos - lastMouseWorldPos;
                     grabbedHandle.strokeInstance.spline.GeneratePolygon();
                     grabbedHandle.strokeInstance.ReceiveSpline(grabbedHandle.strokeInstance.spline, Program.CurrentFrame, Program.CurrentOrientation);
                     Program.window.InvalidateView(true);
@@ -149,7 +147,7 @@ namespace PhysicsTestbed
 
                 // The anchor moves each event, so every offset above is the step since the
                 // previous move, not since the press.
-                mouseDownWorldPos = input.MouseWorldPos;
+                lastMouseWorldPos = input.MouseWorldPos;
             }
         }
 

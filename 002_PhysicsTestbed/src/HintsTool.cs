@@ -60,8 +60,7 @@ namespace PhysicsTestbed
             {
                 // The test passes only when the current index has whole-number coordinates, so
                 // hints are set only on exact grid positions, not between them.
-                Vector2 t = Program.CurrentIndex;
-                if (t.Point2.Vector2 == Program.CurrentIndex && s.spline != null)
+                if (Program.CurrentIndex.Point2.Vector2 == Program.CurrentIndex && s.spline != null)
                 {
                     // The hint colour is the combo box index; a drag keeps calling this and so
                     // moves the hint with the mouse.
@@ -83,8 +82,7 @@ namespace PhysicsTestbed
 
             if (s.strokeFrame != null)
             {
-                Vector2 t = Program.CurrentIndex;
-                if (t.Point2.Vector2 == Program.CurrentIndex)
+                if (Program.CurrentIndex.Point2.Vector2 == Program.CurrentIndex)
                 {
                     // Right click removes the hint of the selected colour at the current index.
                     s.strokeFrame.RemoveHint(Program.CurrentIndex.Point2, Program.window.toolsPanel.hintColorComboBox.SelectedIndex);
@@ -102,8 +100,7 @@ namespace PhysicsTestbed
 
             if (s.strokeFrame != null)
             {
-                Vector2 t = Program.CurrentIndex;
-                if (t.Point2.Vector2 == Program.CurrentIndex && s.spline != null)
+                if (Program.CurrentIndex.Point2.Vector2 == Program.CurrentIndex && s.spline != null)
                 {
                     s.strokeFrame.SetHint(Program.CurrentIndex.Point2, Program.window.toolsPanel.hintColorComboBox.SelectedIndex, input.MouseWorldPos);
                     Program.window.InvalidateView();

@@ -20,8 +20,8 @@ namespace PhysicsTestbed
 		{
 			// X spans -π to π across the grid and Y spans -π/2 to π/2. At index (5,3) on a 10 by 6
 			// grid that is π and π/2.
-			double x = index.X / (double)Max.X * Math.PI;
-			double y = index.Y / (double)Max.Y * Math.PI / 2;
+			double x = index.X / Max.X * Math.PI;
+			double y = index.Y / Max.Y * Math.PI / 2;
 			Matrix4x4 rotX = Matrix4x4.RotationMatrixX(y);
 			Matrix4x4 rotY = Matrix4x4.RotationMatrixY(x);
 			return new Orientation(rotX * rotY);
@@ -44,8 +44,8 @@ namespace PhysicsTestbed
 			double y = rotations.Y;
 			// The inverse of GetOrientationAtIndex: the Y rotation angle gives the X index and the
 			// X rotation angle gives the Y index.
-			double indexX = y * (double)Max.X / Math.PI;
-			double indexY = x * (double)Max.Y / (Math.PI / 2);
+			double indexX = y * Max.X / Math.PI;
+			double indexY = x * Max.Y / (Math.PI / 2);
 			return new Vector2(indexX, indexY);
 		}
 

@@ -96,29 +96,26 @@ namespace PhysicsTestbed
           }
           else
           {
-            Stroke f = new Stroke();
+            Stroke stroke = new Stroke();
             Billboard b = new Billboard();
-            b.AddStroke(f);
+            b.AddStroke(stroke);
             Program.window.AddPart(b);
             
-            f.ReceiveSpline(s, Program.CurrentFrame, Program.window.angleControlPanel.angleControl.CurrentOrientation);
+            stroke.ReceiveSpline(s, Program.CurrentFrame, Program.window.angleControlPanel.angleControl.CurrentOrientation);
             
             Program.window.SelectedStrokes.Clear();
-            Program.window.SelectedStrokes.Add(f);
+            Program.window.SelectedStrokes.Add(stroke);
             Program.window.UpdateSelectedStrokes();
             Program.window.RebuildStrokeInstances();
             
             // The instance for the new stroke exists only after the rebuild above.
-            this.continuingStroke = Program.window.StrokeInstances.First(si => si.stroke == f);
+            this.continuingStroke = Program.window.StrokeInstances.First(si => si.stroke == stroke);
           }
 
           Program.window.angleControlPanel.InvalidateRenderBox();
         }
         else
         {
-          // Hides the class constant of the same name; the value is the same.
-          const float HANDLE_EDIT_DISTANCE = 10;
-          
           if (Program.window.SelectedSplines.Any(s => s.handles.Any(h => h.position.Distance(input.MouseWorldPos) < HANDLE_EDIT_DISTANCE / input.Zoom)))
           {
             // Searches instances rather than splines, so that the clicked handle is tied to its

@@ -214,8 +214,7 @@ namespace PhysicsTestbed
                 shouldMirror = true;
                 var fractionalIndex = Program.window.angleControlPanel.angleControl.grid.GetFractionalIndexAtOrientation(orientation);
                 fractionalIndex.X = -fractionalIndex.X;
-                var newOrientation = Program.window.angleControlPanel.angleControl.grid.GetOrientationAtIndex(fractionalIndex);
-                orientation = newOrientation;
+                orientation = Program.window.angleControlPanel.angleControl.grid.GetOrientationAtIndex(fractionalIndex);
             }
             
             si.stroke = this;
@@ -296,8 +295,7 @@ namespace PhysicsTestbed
                 shouldMirror = true;
                 var fractionalIndex = Program.window.angleControlPanel.angleControl.grid.GetFractionalIndexAtOrientation(orientation);
                 fractionalIndex.X = -fractionalIndex.X;
-                var newOrientation = Program.window.angleControlPanel.angleControl.grid.GetOrientationAtIndex(fractionalIndex);
-                orientation = newOrientation;
+                orientation = Program.window.angleControlPanel.angleControl.grid.GetOrientationAtIndex(fractionalIndex);
             }
 
             si.stroke = this;

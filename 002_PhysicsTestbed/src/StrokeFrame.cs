@@ -269,7 +269,7 @@ namespace PhysicsTestbed
                         else
                         {
                             // A fallback source is made only when there is a primary view.
-                            // Otherwise the entry stays unset, and the check at 249 throws
+                            // Otherwise the entry stays unset, and the check in the loop below throws
                             // KeyNotFoundException for that row.
                             if (pointGroup.points.Count(p => p.type == KeyView.Type.Primary) > 0)
                             {
@@ -488,8 +488,7 @@ namespace PhysicsTestbed
             {
                 var p1 = GetShiftedPolygonWithHints(method.segment.a.Point2, billboard);
                 var p2 = GetShiftedPolygonWithHints(method.segment.b.Point2, billboard);
-                var resultPoly = GenericPolygonInterpolator.InterpolatePolygons(p1, p2, method.segment.GetFraction(method.interpPos));
-                return resultPoly;
+                return GenericPolygonInterpolator.InterpolatePolygons(p1, p2, method.segment.GetFraction(method.interpPos));
             }
             else
             {
@@ -512,9 +511,7 @@ namespace PhysicsTestbed
                 var result1 = GenericPolygonInterpolator.InterpolatePolygons(p1, p2, barycentricCoordinates.Y);
                 // The raw bary.Z is used here, not the normalized value, so the third corner keeps
                 // its true share of the triangle.
-                var result2 = GenericPolygonInterpolator.InterpolatePolygons(result1, p3, bary.Z);
-
-                return result2;
+                return GenericPolygonInterpolator.InterpolatePolygons(result1, p3, bary.Z);
             }
         }
 

@@ -36,19 +36,19 @@ namespace PhysicsTestbed
             {
                 input.MouseOwner = this;
                 // Determine if we clicked on an already-existing hysteresis box
-                Point2 mousePos = angleControl.GetClosestBoxIndexAtMousePos(input.MousePos);
+                Point2 block = angleControl.GetClosestBoxIndexAtMousePos(input.MousePos);
                 // The first clicked cell sets the mode for the whole drag: starting on a marked
                 // cell clears cells, starting on an empty one marks them.
-                if (Program.window.SelectedStrokes[0].hysteresisBlocks.Contains(mousePos))
+                if (Program.window.SelectedStrokes[0].hysteresisBlocks.Contains(block))
                 {
-                    Program.window.SelectedStrokes[0].hysteresisBlocks.Remove(mousePos);
+                    Program.window.SelectedStrokes[0].hysteresisBlocks.Remove(block);
                     mode = Mode.Removing;
                 }
                 // If not, add it
                 else
                 {
                     mode = Mode.Adding;
-                    Program.window.SelectedStrokes[0].hysteresisBlocks.Add(mousePos);
+                    Program.window.SelectedStrokes[0].hysteresisBlocks.Add(block);
                 }
                 Program.window.InvalidateAngleControl();
                 Program.window.InvalidateView();
@@ -64,16 +64,16 @@ namespace PhysicsTestbed
             // missing or removed if present, never flipped back and forth.
             if (input.LmbState && input.MouseOwner == this)
             {
-                Point2 mousePos = angleControl.GetClosestBoxIndexAtMousePos(input.MousePos);
+                Point2 block = angleControl.GetClosestBoxIndexAtMousePos(input.MousePos);
                 if (mode == Mode.Removing)
                 {
-                    if (Program.window.SelectedStrokes[0].hysteresisBlocks.Contains(mousePos))
-                        Program.window.SelectedStrokes[0].hysteresisBlocks.Remove(mousePos);
+                    if (Program.window.SelectedStrokes[0].hysteresisBlocks.Contains(block))
+                        Program.window.SelectedStrokes[0].hysteresisBlocks.Remove(block);
                 }
                 else if (mode == Mode.Adding)
                 {
-                    if (!Program.window.SelectedStrokes[0].hysteresisBlocks.Contains(mousePos))
-                        Program.window.SelectedStrokes[0].hysteresisBlocks.Add(mousePos);
+                    if (!Program.window.SelectedStrokes[0].hysteresisBlocks.Contains(block))
+                        Program.window.SelectedStrokes[0].hysteresisBlocks.Add(block);
                 }
                 Program.window.InvalidateAngleControl(true);
                 Program.window.InvalidateView();
