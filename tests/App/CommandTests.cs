@@ -165,8 +165,8 @@ namespace Tests
         [Fact]
         public void FailedGuideImageLoadIsReportedAndStoresNothing()
         {
-            W.LoadGuideImage("hF-missing.png");
-            Assert.Contains("hF-missing.png", W.outputPanel.statusBox.Text);
+            W.LoadGuideImage("no-such-image.png");
+            Assert.Contains("no-such-image.png", W.outputPanel.statusBox.Text);
             Assert.False(W.guideTextures.ContainsKey(new Point2(0, 0)));
         }
 
@@ -275,25 +275,25 @@ namespace Tests
         [Fact]
         public void ReportedErrorsAppearInOutputPanel()
         {
-            Assert.Null(TriMesh.LoadObj("hF-missing.obj", new Vector3f(1, 1, 1)));
-            Assert.Contains("hF-missing.obj", W.outputPanel.statusBox.Text);
-            var thread = new Thread(() => Logging.RecoverableError("hF from a thread"));
+            Assert.Null(TriMesh.LoadObj("no-such-mesh.obj", new Vector3f(1, 1, 1)));
+            Assert.Contains("no-such-mesh.obj", W.outputPanel.statusBox.Text);
+            var thread = new Thread(() => Logging.RecoverableError("error from a thread"));
             thread.Start();
             thread.Join();
             Application.DoEvents();
-            Assert.Contains("hF from a thread", W.outputPanel.statusBox.Text);
+            Assert.Contains("error from a thread", W.outputPanel.statusBox.Text);
         }
 
         [Fact]
         public void TimersCommandOpensReadoutOfNamedTimers()
         {
-            Timing.StartTimer("hF timer");
-            Timing.StopTimer("hF timer");
+            Timing.StartTimer("CommandTests timer");
+            Timing.StopTimer("CommandTests timer");
             var commands = (ToolStripMenuItem)W.menuStrip.Items[0];
             int open = Application.OpenForms.OfType<TimersWindow>().Count();
             commands.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Timers").PerformClick();
             TimersWindow window = Application.OpenForms.OfType<TimersWindow>().Skip(open).Single();
-            try { Assert.Contains(window.list.Items.Cast<ListViewItem>(), i => i.Text == "hF timer"); }
+            try { Assert.Contains(window.list.Items.Cast<ListViewItem>(), i => i.Text == "CommandTests timer"); }
             finally { window.Close(); }
         }
     }
